@@ -1,0 +1,11 @@
+using UnityEngine;
+
+[System.FlagsAttribute]
+public enum tk2dTileFlags
+{
+	None 	= 0,
+	// tile flipping bitmask
+	FlipX 	= 1 << 24,
+	FlipY 	= 1 << 25,
+	Rot90 	= 1 << 26,
+};
