@@ -138,13 +138,13 @@ public class PieceCardManager : MonoBehaviour {
 	{
 		// Outside the stage's main mode the card is left as it is, neither reset nor showing
 		// upgrades.
-		if(SystemEngine.Instance.GameSceneNum != (int)SystemEngine.GAME_SCENE_TAG.STAGE ||
+		if(SystemEngine.Instance.GameSceneNum != (int)SystemEngine.SCENE_NAME.Game ||
 			StageManager.Instance.modeType != StageManager.MODE_TYPE_TAG.MAIN) {
 			return;
 		}
 
 		// プロビジョンシーン or 装備シーン && プロビジョンの時
-		if( ( ToolWindowUIManager.Instance.UIMode == ToolWindowUIManager.UIMODE_TAG.EQUPMENT ) ||
+		if( ( ToolWindowUIManager.Instance.UIMode == ToolWindowUIManager.UIMODE_TAG.SUMMON ) ||
 			( ToolWindowUIManager.Instance.UIMode == ToolWindowUIManager.UIMODE_TAG.PROVISON_SUMMON) ) {
 
 			// 表示を最初に戻す

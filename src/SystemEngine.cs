@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Net.Sockets;
 using System;
-using tk2dRuntime.TileMap;
 
 public class SystemEngine : MonoBehaviour {
 
@@ -602,7 +601,7 @@ public class SystemEngine : MonoBehaviour {
 		if(HVM == null) { return; }
 		
 		// ネット通信にあたる場合のみ
-		if(PlatformSetUp.GetSimpleNetworkConnect()) {
+		if(GetSimpleNetworkConnect()) {
 			if(InfoBtnObj != null) {
 				InfoBtnObj.active = false;
 				InfoBtnObj.SetActiveRecursively(false);
@@ -629,7 +628,7 @@ public class SystemEngine : MonoBehaviour {
 		if(HVM == null) { return; }
 		
 		// ネット通信にあたる場合のみ
-		if(PlatformSetUp.GetSimpleNetworkConnect()) {
+		if(GetSimpleNetworkConnect()) {
 			if(InfoBtnObj != null) {
 				InfoBtnObj.active = false;
 				InfoBtnObj.SetActiveRecursively(false);
@@ -657,7 +656,7 @@ public class SystemEngine : MonoBehaviour {
 		if(HVM == null) { return; }
 		
 		// ネット通信にあたる場合のみ
-		if(PlatformSetUp.GetSimpleNetworkConnect()) {
+		if(GetSimpleNetworkConnect()) {
 			if(InfoBtnObj != null) {
 				InfoBtnObj.active = false;
 				InfoBtnObj.SetActiveRecursively(false);

@@ -168,7 +168,7 @@ public class TitleManager : MonoBehaviour
                 //  新規データ開始
                 UserManager.Instance.NewGame();
 				GameMainManager.Instance.f_Init = false;
-				SystemEngine.Instance.NextGameSceneNum = (int)SystemEngine.SCENE_TAG.GAME;
+				SystemEngine.Instance.NextGameSceneNum = (int)SystemEngine.SCENE_NAME.Game;
 				SystemEngine.Instance.SceneChange( false );
 				
 				f_Select = true;
@@ -181,7 +181,7 @@ public class TitleManager : MonoBehaviour
 				GameMainManager.Instance.Phase = 0;    //  フェーズリセット
 
 				GameMainManager.Instance.f_Init = false;
-				SystemEngine.Instance.NextGameSceneNum = (int)SystemEngine.SCENE_TAG.GAME;
+				SystemEngine.Instance.NextGameSceneNum = (int)SystemEngine.SCENE_NAME.Game;
 				SystemEngine.Instance.SceneChange( false );
 				
 				f_Select = true;
@@ -215,7 +215,7 @@ public class TitleManager : MonoBehaviour
     void FillterCheck()
     {
         //  タイトル中か
-        if ( SystemEngine.Instance.GameSceneNum != (int)SystemEngine.SCENE_TAG.TITLE )
+        if ( SystemEngine.Instance.GameSceneNum != (int)SystemEngine.SCENE_NAME.Title )
         {
 	        return;
         }
