@@ -523,7 +523,8 @@ public class NPCManager : MonoBehaviour
 			}
 		} else if (Param.TypeID == PartyID_Priest || Param.TypeID == PartyID_Wizard) {
 			MagicShotCheck ();
-			if (CTC_Target == null) {
+			f_CastleAttack = CheckMaoCastle ();
+			if (CTC_Target == null && f_CastleAttack == false) {
 				return;
 			}
 		} else {

@@ -18,13 +18,15 @@ namespace UnityEngine
 		// every active object in creation order.
 		public static void LoadScene(Action build)
 		{
-			foreach(GameObject go in Engine.objects) { go.destroyed = true; }
+			foreach(GameObject go in Engine.objects) {
+				go.destroyed = true;
+				go.components.ForEach(c => c.destroyed = true);
+			}
 			Engine.objects.Clear();
 			Engine.pendingDestroy.Clear();
 			Engine.coroutines.Clear();
 			Resources.prefabs.Clear();
 			Time.exactTime = 0;
-			Time.frameCount = 0;
 			Time.timeScale = 1f;
 			Application.targetFrameRate = -1;
 			Application.quitRequested = false;
