@@ -1,6 +1,6 @@
 // Stand-in for 2D Toolkit (tk2d): sprites keep their id, colour and dimensions for the screen's stand-in; an
 // animation clip plays one second (there is no animation data here), then stops; a button raises its events
-// from the mouse over its own collider.
+// from the mouse over its own collider (auto-fire each frame it is held there).
 using UnityEngine;
 
 public class tk2dBaseSprite : MonoBehaviour
@@ -70,9 +70,7 @@ public class tk2dButton : MonoBehaviour
 	public event ButtonHandlerDelegate ButtonDownEvent;
 	public event ButtonHandlerDelegate ButtonUpEvent;
 	public event ButtonHandlerDelegate ButtonPressedEvent;
-#pragma warning disable 67
 	public event ButtonHandlerDelegate ButtonAutoFireEvent;
-#pragma warning restore 67
 
 	// The collider under the mouse is taken once a frame, before any button acts on it.
 	static int hitFrame = -1;
@@ -80,7 +78,7 @@ public class tk2dButton : MonoBehaviour
 
 	void Update()
 	{
-		if(!Input.GetMouseButtonDown(0) && !Input.GetMouseButtonUp(0)) { return; }
+		if(!Input.GetMouseButton(0) && !Input.GetMouseButtonUp(0)) { return; }
 		if(hitFrame != Time.frameCount) {
 			RaycastHit hit;
 			hitFrame = Time.frameCount;
@@ -90,9 +88,12 @@ public class tk2dButton : MonoBehaviour
 		if(Input.GetMouseButtonDown(0)) {
 			if(ButtonDownEvent != null) { ButtonDownEvent(this); }
 		}
-		else {
+		else if(Input.GetMouseButtonUp(0)) {
 			if(ButtonUpEvent != null) { ButtonUpEvent(this); }
 			if(ButtonPressedEvent != null) { ButtonPressedEvent(this); }
+		}
+		else if(ButtonAutoFireEvent != null) {
+			ButtonAutoFireEvent(this);
 		}
 	}
 }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Security.Cryptography;
 using UnityEngine;
@@ -245,11 +244,8 @@ public class Tk2dHelperTests
 		ex.Check_AuteFire = true;
 		ex.OnAuteFire_FunctionName = "Hit";
 		ex.OnAuteFire_ScriptSwitchNum = "3";
-		Player.Execute("press Btn");
-		// The stand-in's button never auto-fires: the event is raised as the button would.
-		FieldInfo autoFire = typeof(tk2dButton).GetField("ButtonAutoFireEvent", BindingFlags.Instance | BindingFlags.NonPublic);
-		((tk2dButton.ButtonHandlerDelegate)autoFire.GetValue(ex.ButtonObj))(ex.ButtonObj);
-		Assert.Equal(new[] { "Hit 7", "Down", "Hit 7", "Hit 9", "Hit 7", "Hit 3" }, rec.Calls);
+		Player.Execute("drag 100 100 110 100");		// down, held a frame (auto-fire), up
+		Assert.Equal(new[] { "Hit 7", "Down", "Hit 7", "Hit 3", "Hit 7", "Hit 9" }, rec.Calls);
 	}
 
 	[Fact]
