@@ -10,21 +10,11 @@ using Xunit;
 // it on a tile (f_Test2 stops its walk).
 public class CombatTests
 {
-	static string Tile(int x, int y) { return (16 + 32 * x) + " " + (930 - 32 * y); }
-
-	// Stage n from the title: a new game for stage 1, the save with stage n reached for the others.
-	static void StartStage(int n)
-	{
-		GameRun.Start();
-		if(n > 1) { UserManager.Instance.ProgStageNumAddUpdate(n - 1); }
-		GameRun.Do("key Escape", n > 1 ? "press LoadBtn" : "press StartBtn", "wait 3", "press StageSelectBtn_" + n, "wait 3");
-	}
-
 	// The player's drag from card `card` (1..4) onto tile (x, y), then the summon button.
 	static CharTipController Place(int card, int x, int y)
 	{
 		while(ToolWindowUIManager.Instance.SelectCard < card - 1) { GameRun.Do("press ArrowRBtn", "wait 0.3"); }
-		GameRun.Do("drag 270 160 " + Tile(x, y), "wait 0.1", "press SummonBtn", "wait 0.1");
+		GameRun.Do("drag 270 160 " + GameRun.Tile(x, y), "wait 0.1", "press SummonBtn", "wait 0.1");
 		CharTipController monster = ToolWindowUIManager.Instance.CTCList.Last();
 		Assert.True(monster.f_Start);
 		return monster;
@@ -68,8 +58,6 @@ public class CombatTests
 
 	static Vector2 At(NPCManager hero) { return hero.ConvertTipPos(); }
 
-	static int Digits(string row) { return TitleTests.Digits(row); }
-
 	[Theory]
 	[InlineData(1)]
 	[InlineData(2)]
@@ -79,7 +67,7 @@ public class CombatTests
 	[InlineData(6)]
 	public void AStageButtonStartsItsBoardAndWavesOfHeroesFromS(int n)
 	{
-		StartStage(n);
+		GameRun.StartStage(n);
 		STAGEDATAPARAM sdp = WaveManager.Instance.SDP;
 		MatchCollection tiles = Regex.Matches(GameRun.Show("BGTipRoot"), @"StageTip_" + n + @"_(\d+) .* sprite (\d+)");
 		Assert.Equal(320, tiles.Count);
@@ -87,9 +75,9 @@ public class CombatTests
 		string cards = GameRun.Show("CardRoot");
 		Assert.Equal(4, Regex.Matches(cards, @"Card_\d ").Count);
 		Vector2 g = sdp.NPCGoalPos;
-		Assert.Contains("Mao_Castle_" + n + " (" + Tile((int)g.x, (int)g.y).Replace(" ", ", "), GameRun.Show("MaoRoot"));
-		Assert.Equal(WaveManager.Instance.WD.MaxWaveNum, Digits("WaveMaxNum"));
-		Assert.Equal(1, Digits("WaveNum"));
+		Assert.Contains("Mao_Castle_" + n + " (" + GameRun.Tile((int)g.x, (int)g.y).Replace(" ", ", "), GameRun.Show("MaoRoot"));
+		Assert.Equal(WaveManager.Instance.WD.MaxWaveNum, GameRun.Digits("WaveMaxNum"));
+		Assert.Equal(1, GameRun.Digits("WaveNum"));
 
 		Assert.Empty(Heroes);
 		NPCManager first = FirstHero();
@@ -104,7 +92,7 @@ public class CombatTests
 			foreach(NPCManager hero in Heroes.Where(h => h.f_Start)) { hero.Damage(100000); }
 			return WaveManager.Instance.WaveNum == 1;
 		}, 60));
-		Assert.Equal(2, Digits("WaveNum"));
+		Assert.Equal(2, GameRun.Digits("WaveNum"));
 		Assert.Equal(sdp.NPCStartPos, At(FirstHero()));
 	}
 
@@ -113,7 +101,7 @@ public class CombatTests
 	[InlineData(2, 25, 2650)]
 	public void AMonsterBesideThePathKillsHeroesAndEachDeathPaysItsBonus(int card, int atk, int gold)
 	{
-		StartStage(1);
+		GameRun.StartStage(1);
 		Place(card, 3, 2);
 		NPCManager first = FirstHero();
 		Assert.True(Until(() => first.HP < first.MaxHP, 8));
@@ -121,16 +109,16 @@ public class CombatTests
 		Assert.True(Until(() => WaveManager.Instance.NPC_DeathNum == 1, 10));
 		Assert.Equal(gold + 50, UserManager.Instance.MyFund);
 		GameRun.Do("wait 0.1");
-		Assert.Equal(gold + 50, Digits("FundNum"));
+		Assert.Equal(gold + 50, GameRun.Digits("FundNum"));
 		Assert.True(Until(() => WaveManager.Instance.NPC_DeathNum == 3, 15));
 		GameRun.Do("wait 0.1");
-		Assert.Equal(gold + 150, Digits("FundNum"));
+		Assert.Equal(gold + 150, GameRun.Digits("FundNum"));
 	}
 
 	[Fact]
 	public void AHeroHitsAMonsterWhichRegainsHpAndDiesBelowZero()
 	{
-		StartStage(1);
+		GameRun.StartStage(1);
 		CharTipController monster = Place(1, 3, 2);
 		Become(FirstHero(), 8);								// the hero: 400 HP, 30 a hit every 2 s
 		Assert.True(Until(() => monster.HP < 100, 8));
@@ -161,7 +149,7 @@ public class CombatTests
 	[InlineData(4, 10, 14, "Magic_R", 8, 1)]
 	public void FireAndRockBulletsHitAndTheGoldKnightAndTheHeroTakeOne(int card, int x, int y, string bullet, int type, int damage)
 	{
-		StartStage(1);
+		GameRun.StartStage(1);
 		Place(card, x, y);
 		NPCManager hero = Hold(Become(FirstHero(), type), 10, 15);
 		Assert.True(Until(() => UnityEngine.Object.FindObjectOfType(typeof(MagicBulletManager)) != null, 3));
@@ -175,7 +163,7 @@ public class CombatTests
 	[InlineData(6, "Magic_MW", 18)]
 	public void PriestsAndWizardsShootMagicAtAMonsterTwoCellsOff(int type, string bullet, int atk)
 	{
-		StartStage(1);
+		GameRun.StartStage(1);
 		CharTipController monster = Place(1, 8, 14);
 		Hold(Become(FirstHero(), type), 10, 15);
 		Assert.True(Until(() => UnityEngine.Object.FindObjectOfType(typeof(MagicBulletManager)) != null, 6));
@@ -187,7 +175,7 @@ public class CombatTests
 	[Fact]
 	public void TheMagicHeroWalksTheMagicRouteToTheCastleAndHitsIt()
 	{
-		StartStage(3);											// the magic route runs down column 0, under the castle
+		GameRun.StartStage(3);											// the magic route runs down column 0, under the castle
 		STAGEDATAPARAM sdp = WaveManager.Instance.SDP;
 		NPCManager magic = Become(FirstHero(), 2);
 		var walked = new HashSet<Vector2>();
@@ -201,7 +189,7 @@ public class CombatTests
 	[Fact]
 	public void ThreeHitsOnTheCastleEndTheGame()
 	{
-		StartStage(1);
+		GameRun.StartStage(1);
 		Assert.True(Until(() => GoalTipManager.Instance.HP == 2, 50));
 		Assert.Contains(Heroes, h => h.CastlAttackFlag && At(h) == new Vector2(11, 15));
 		Assert.False(GameMainManager.Instance.f_GameOver);
@@ -217,7 +205,7 @@ public class CombatTests
 	[InlineData(6)]
 	public void APriestOrWizardBesideTheCastleHitsIt(int type)
 	{
-		StartStage(1);
+		GameRun.StartStage(1);
 		NPCManager hero = Become(FirstHero(), type);
 		Assert.True(Until(() => GoalTipManager.Instance.HP == 2, 50));
 		Assert.True(hero.CastlAttackFlag);
@@ -231,7 +219,7 @@ public class CombatTests
 	[InlineData("GameOverBuyBtn", "AccountingWindow", "Gold1000Btn")]
 	public void TheGameOverWindowRetriesOrLeaves(string button, string shown, string content)
 	{
-		StartStage(1);
+		GameRun.StartStage(1);
 		Assert.True(Until(() => WaveManager.Instance.f_Start, 8));
 		for(int i = 0; i < 3; i++) { GoalTipManager.Instance.Damage(); }
 		GameRun.Do("wait 2");

@@ -4,23 +4,24 @@ using Xunit;
 // Issue 4: placing and levelling monsters, the stage's result and buying gold, played through the scene.
 public class StageTests
 {
-	static string Tile(int x, int y) { return (16 + 32 * x) + " " + (930 - 32 * y); }
-
-	static void StartStage1()
-	{
-		GameRun.Start();
-		GameRun.Do("key Escape", "press StartBtn", "wait 3", "press StageSelectBtn_1", "wait 3");
-	}
-
 	// Drags the selected card onto tile (x, y); the summon button shows on the next frame.
-	static void Drag(int x, int y) { GameRun.Do("drag 270 160 " + Tile(x, y), "wait 0.1"); }
+	static void Drag(int x, int y) { GameRun.Do("drag 270 160 " + GameRun.Tile(x, y), "wait 0.1"); }
+
+	// Stage 1 with one monster placed beside the path, played until it is cleared.
+	static void ClearStage1(string wait)
+	{
+		GameRun.StartStage(1);
+		Drag(3, 2);
+		GameRun.Do("press SummonBtn", wait);
+		Assert.True(GameMainManager.Instance.f_GameClear);
+	}
 
 	static bool Provisional { get { return ToolWindowUIManager.Instance.UIMode == ToolWindowUIManager.UIMODE_TAG.PROVISON_SUMMON; } }
 
 	[Fact]
 	public void AMonsterDraggedOntoAFreeTileIsPlacedForItsPrice()
 	{
-		StartStage1();
+		GameRun.StartStage(1);
 		Drag(3, 2);
 		Assert.Contains("RGBA(0.2, 0.8, 0.5, 0.5)", GameRun.Show("E_1"));
 		GameRun.Do("press SummonBtn", "wait 0.1");
@@ -32,7 +33,7 @@ public class StageTests
 	[Fact]
 	public void TilesAndGoldThatTakeNoMonster()
 	{
-		StartStage1();
+		GameRun.StartStage(1);
 		Drag(2, 2);						// the path
 		Assert.False(Provisional);
 		Drag(3, 2);
@@ -59,7 +60,7 @@ public class StageTests
 	[Fact]
 	public void TheStripChangesCardByArrowAndBySidewaysDrag()
 	{
-		StartStage1();
+		GameRun.StartStage(1);
 		GameRun.Do("press ArrowRBtn", "wait 0.3");
 		Assert.Equal(1, ToolWindowUIManager.Instance.SelectCard);
 		GameRun.Do("drag 300 160 200 160", "wait 0.3");
@@ -72,7 +73,7 @@ public class StageTests
 	[Fact]
 	public void AHeroSteppingOntoAProvisionalMonsterDropsIt()
 	{
-		StartStage1();
+		GameRun.StartStage(1);
 		GameRun.Do("wait 6");
 		Drag(3, 2);
 		Assert.True(Provisional);
@@ -85,9 +86,9 @@ public class StageTests
 	[Fact]
 	public void APlacedMonsterLevelsUpForTheNextPrice()
 	{
-		StartStage1();
+		GameRun.StartStage(1);
 		Drag(3, 2);
-		GameRun.Do("press SummonBtn", "wait 0.1", "tap " + Tile(3, 2), "wait 0.1");
+		GameRun.Do("press SummonBtn", "wait 0.1", "tap " + GameRun.Tile(3, 2), "wait 0.1");
 		Assert.Equal(ToolWindowUIManager.UIMODE_TAG.LVUP, ToolWindowUIManager.Instance.UIMode);
 		string card = GameRun.Show("Card_1");
 		Assert.Contains("LvUpNum_0 (400, 220, -1) sprite 2", card);		// level 2, HP 140 next
@@ -96,17 +97,17 @@ public class StageTests
 		CharTipController monster = ToolWindowUIManager.Instance.CTCList[0];
 		Assert.Equal(0, monster.Lv);
 
-		GameRun.Do("tap " + Tile(3, 2), "press LevelUpBtn", "wait 0.1");
+		GameRun.Do("tap " + GameRun.Tile(3, 2), "press LevelUpBtn", "wait 0.1");
 		Assert.Equal(1, monster.Lv);
 		Assert.Equal(140, monster.MaxHP);
 		Assert.Equal(2650, UserManager.Instance.MyFund);
 
 		ToolWindowUIManager.Instance.FoundNum = 100;				// not without the gold
-		GameRun.Do("tap " + Tile(3, 2), "press LevelUpBtn", "wait 0.1");
+		GameRun.Do("tap " + GameRun.Tile(3, 2), "press LevelUpBtn", "wait 0.1");
 		Assert.Equal(1, monster.Lv);
 		ToolWindowUIManager.Instance.FoundNum = 9000;
 		monster.Lv = 4;											// not past the last level
-		GameRun.Do("tap " + Tile(3, 2), "press LevelUpBtn", "wait 0.1");
+		GameRun.Do("tap " + GameRun.Tile(3, 2), "press LevelUpBtn", "wait 0.1");
 		Assert.Equal(4, monster.Lv);
 		Assert.Equal(9000, ToolWindowUIManager.Instance.FoundNum);
 	}
@@ -114,10 +115,7 @@ public class StageTests
 	[Fact]
 	public void ClearingAStagePaysTheRewardAndOpensTheNext()
 	{
-		StartStage1();
-		Drag(3, 2);
-		GameRun.Do("press SummonBtn", "wait 70");
-		Assert.True(GameMainManager.Instance.f_GameClear);
+		ClearStage1("wait 70");
 		Assert.Equal(2, UserManager.Instance.ProgStageNum);
 		// 2800 + six heroes at 50 + the card's 200 and the clear bonus 200, counted up with a beep
 		Assert.Equal(3500, UserManager.Instance.MyFund);
@@ -131,10 +129,7 @@ public class StageTests
 	[Fact]
 	public void TheResultSkipsToItsEndAndRetriesTheStage()
 	{
-		StartStage1();
-		Drag(3, 2);
-		GameRun.Do("press SummonBtn", "wait 64");
-		Assert.True(GameMainManager.Instance.f_GameClear);
+		ClearStage1("wait 64");
 		GameRun.Do("press ResultSkipBtn", "wait 0.1");
 		Assert.Equal(3500, UserManager.Instance.MyFund);
 		Assert.Equal(10, ResultWindowManager.Instance.nAct);
@@ -147,7 +142,7 @@ public class StageTests
 	[Fact]
 	public void BuyingGoldIsAnsweredUnpaidAndCoveredPacksTakeNoTap()
 	{
-		StartStage1();
+		GameRun.StartStage(1);
 		GameRun.Do("press AddGoldBtn");
 		Assert.Equal(0f, Time.timeScale);
 		GameRun.Do("press Gold1000Btn");
@@ -169,7 +164,7 @@ public class StageTests
 	[Fact]
 	public void APaidPurchaseAddsThePacksGold()
 	{
-		StartStage1();
+		GameRun.StartStage(1);
 		GoogleIAB.answerPaidForTest(true);
 		GameRun.Do("press AddGoldBtn", "press Gold3000Btn");
 		Assert.Equal(6000, UserManager.Instance.MyFund);

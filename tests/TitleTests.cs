@@ -1,7 +1,5 @@
 using System;
 using System.IO;
-using System.Linq;
-using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -12,13 +10,6 @@ public class TitleTests
 	{
 		GameRun.Start(freshSave);
 		GameRun.Do("key Escape");
-	}
-
-	// The number that a row of digit sprites reads ([0] the ones digit).
-	internal static int Digits(string row)
-	{
-		return Regex.Matches(GameRun.Show(row), row + @"_(\d) .* sprite (\d+)").Cast<Match>()
-			.Sum(m => int.Parse(m.Groups[2].Value) * (int)Math.Pow(10, int.Parse(m.Groups[1].Value)));
 	}
 
 	static bool Shows(string name) { return GameRun.Show(name) != string.Empty; }
@@ -44,7 +35,7 @@ public class TitleTests
 		string select = GameRun.Show("StageSelect");
 		Assert.Contains("StageSelectBtn_1", select);
 		Assert.DoesNotContain("StageSelectBtn_2", select);
-		Assert.Equal(3000, Digits("SelectFundNum"));
+		Assert.Equal(3000, GameRun.Digits("SelectFundNum"));
 	}
 
 	[Fact]
@@ -62,7 +53,7 @@ public class TitleTests
 		GameRun.Do("press StartBtn", "press WarningYesBtn", "wait 3");
 		Assert.False(Shows("Title"));
 		Assert.DoesNotContain("StageSelectBtn_2", GameRun.Show("StageSelect"));
-		Assert.Equal(3000, Digits("SelectFundNum"));
+		Assert.Equal(3000, GameRun.Digits("SelectFundNum"));
 	}
 
 	[Fact]
@@ -77,7 +68,7 @@ public class TitleTests
 		Assert.False(Shows("LoadBtnFillter"));
 		GameRun.Do("press LoadBtn", "wait 3");
 		Assert.False(Shows("Title"));
-		Assert.Equal(3500, Digits("SelectFundNum"));
+		Assert.Equal(3500, GameRun.Digits("SelectFundNum"));
 	}
 
 	[Fact]
@@ -145,8 +136,7 @@ public class TitleToGameTests
 {
 	static void ToStage()
 	{
-		GameRun.Start();
-		GameRun.Do("key Escape", "press StartBtn", "wait 3", "press StageSelectBtn_1", "wait 3");
+		GameRun.StartStage(1);
 		Assert.NotEqual(string.Empty, GameRun.Show("Stage"));
 	}
 
