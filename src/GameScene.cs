@@ -70,6 +70,7 @@ public static class GameScene {
 		// PhaseRoot[1]: ステージ. 盤面の親はすべて(16, 930): マス(x, y)は(16 + 32x, 930 - 32y)
 		GameObject StagePhase = Obj("Stage", GameRoot.transform, 0, 0, 0);
 		Transform TrsStage = StagePhase.transform;
+		WM.transform.parent = TrsStage;	// ステージと共に無効化: OnDisableがf_Startを戻す
 		BTM.TrsBGTipRoot = Obj("BGTipRoot", TrsStage, 16, 930, 0).transform;
 		WM.TrsMakeRoot = Obj("NPCRoot", TrsStage, 16, 930, -1).transform;
 		StageMgr.MaoTrsRoot = Obj("MaoRoot", TrsStage, 16, 930, -1).transform;

@@ -122,6 +122,11 @@ public class StageTests
 		Assert.Contains("ResultTotal_2 (368, 320, -11) sprite 5", GameRun.Show("ResultTotal"));
 		GameRun.Do("press ResultSelectBtn", "wait 3");
 		Assert.Contains("StageSelectBtn_2", GameRun.Show("StageSelect"));
+		// Issue 8: past ClearCallWait the clear does not come back, and stage 2 starts from its button
+		GameRun.Do("press StageSelectBtn_2", "wait 4");
+		Assert.Contains("Mao_Castle_2", GameRun.Show("MaoRoot"));
+		Assert.Equal("", GameRun.Show("ResultWindow"));
+		Assert.False(GameMainManager.Instance.f_GameClear);
 		GameRun.Start(false);
 		Assert.Equal(2, UserManager.Instance.ProgStageNum);
 	}
