@@ -241,9 +241,9 @@ public class CharTipController : MonoBehaviour
 
 		public void CallUnUIMode ()
 		{
-				// The window returns to summon mode only if it is currently in level-up mode, so
-				// other UI modes are left untouched.
-				if (ToolWindowUIManager.Instance.UIMode == ToolWindowUIManager.UIMODE_TAG.LVUP) {
+				// The window returns to summon mode only if it is currently in level-up mode for this
+				// unit, so other UI modes and another unit's menu are left untouched.
+				if (ToolWindowUIManager.Instance.UIMode == ToolWindowUIManager.UIMODE_TAG.LVUP && ToolWindowUIManager.Instance.LVUPCTC == this) {
 						BGTC.f_Selected = false;
 						ToolWindowUIManager.Instance.ChangeUIMode (ToolWindowUIManager.UIMODE_TAG.SUMMON, this, ParamDB.Type, Lv);
 				}

@@ -21,7 +21,6 @@ public class FileDataLibrary : MonoBehaviour{
 			return File.Exists(Path.Combine(filepath, FileName));
 		}else if(Application.platform == RuntimePlatform.IPhonePlayer){
 			string filepath = Application.persistentDataPath;
-			filepath = filepath.Substring(0, filepath.LastIndexOf('/'));
 			if(DirName != null){
 				filepath = Path.Combine(filepath, DirName+"/");
 				filepath = filepath.Substring(0, filepath.LastIndexOf('/'));
@@ -53,7 +52,6 @@ public class FileDataLibrary : MonoBehaviour{
 			return inf.Length;
 		}else if(Application.platform == RuntimePlatform.IPhonePlayer){
 			string filepath = Application.persistentDataPath;
-			filepath = filepath.Substring(0, filepath.LastIndexOf('/'));
 			if(DirName != null){
 				filepath = Path.Combine(filepath, DirName+"/");
 				filepath = filepath.Substring(0, filepath.LastIndexOf('/'));
@@ -87,7 +85,6 @@ public class FileDataLibrary : MonoBehaviour{
 			return Path.Combine(filepath, FileName);
 		}else if(Application.platform == RuntimePlatform.IPhonePlayer){
 			string filepath = Application.persistentDataPath;
-			filepath = filepath.Substring(0, filepath.LastIndexOf('/'));
 			if(DirName != null){
 				Directory.CreateDirectory(Path.Combine(filepath, DirName));
 				filepath = Path.Combine(filepath, DirName+"/");

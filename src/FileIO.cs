@@ -57,7 +57,6 @@ public class FileIO : MonoBehaviour
 			return File.Exists(Path.Combine(filepath, FileName));
 		}else if(Application.platform == RuntimePlatform.IPhonePlayer){
 			string filepath = Application.persistentDataPath;
-			filepath = filepath.Substring(0, filepath.LastIndexOf('/'));
 			if(DirName != null){
 				filepath = Path.Combine(filepath, DirName+"/");
 				filepath = filepath.Substring(0, filepath.LastIndexOf('/'));
@@ -89,7 +88,6 @@ public class FileIO : MonoBehaviour
 			return Path.Combine(filepath, FileName);
 		}else if(Application.platform == RuntimePlatform.IPhonePlayer){
 			string filepath = Application.persistentDataPath;
-			filepath = filepath.Substring(0, filepath.LastIndexOf('/'));
 			if(DirName != null){
 				Directory.CreateDirectory(Path.Combine(filepath, DirName));
 				filepath = Path.Combine(filepath, DirName+"/");

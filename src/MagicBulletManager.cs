@@ -291,7 +291,7 @@ public class MagicBulletManager : MonoBehaviour {
 					TrsThis.rotation = Quaternion.FromToRotation(Vector3.up,dir);
 					// The heading is taken once, from the target's position on the first running
 					// frame, so the bullet flies straight and does not follow a target that moves
-					// afterwards.
+					// afterwards; a bullet that misses is removed once it leaves the screen.
 					f_Dir = true;
 				}
 				
@@ -382,6 +382,12 @@ public class MagicBulletManager : MonoBehaviour {
 						}
 					}
 				}
+				//ターゲットを外れて画面外に出たら魔法を消す
+				if(Camera.mainCamera.WorldToScreenPoint(TrsThis.position).x < -50 || Camera.mainCamera.WorldToScreenPoint(TrsThis.position).x > 590 || Camera.mainCamera.WorldToScreenPoint(TrsThis.position).y < -50 || Camera.mainCamera.WorldToScreenPoint(TrsThis.position).y > 1010)
+				{
+					f_Start = false;
+					Delete();
+				}
 			}else
 			{
 				switch(IconType)
@@ -444,6 +450,12 @@ public class MagicBulletManager : MonoBehaviour {
 							}
 						}
 					}
+				}
+				//ターゲットを外れて画面外に出たら魔法を消す
+				if(Camera.mainCamera.WorldToScreenPoint(TrsThis.position).x < -50 || Camera.mainCamera.WorldToScreenPoint(TrsThis.position).x > 590 || Camera.mainCamera.WorldToScreenPoint(TrsThis.position).y < -50 || Camera.mainCamera.WorldToScreenPoint(TrsThis.position).y > 1010)
+				{
+					f_Start = false;
+					Delete();
 				}
 			}else
 			{

@@ -134,7 +134,7 @@ public class NPCManager : MonoBehaviour
 		v2PosWrk.x = Mathf.FloorToInt ((vpos.x - 16.0f) * 540.0f / Screen.width / 32.0f);
 		// Y is flipped so tile rows grow downward from the top, matching the route data whose y is
 		// placed at y * -32.
-		v2PosWrk.y = Mathf.FloorToInt ((2880.0f/Screen.height - (vpos.y + 16.0f) * 960.0f / Screen.height )/ 32.0f);
+		v2PosWrk.y = Mathf.FloorToInt (((Screen.height - 19.0f) * 960.0f / Screen.height - (vpos.y - 16.0f) * 960.0f / Screen.height) / 32.0f);
 		return v2PosWrk;
 	}
 

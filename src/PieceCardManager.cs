@@ -203,8 +203,8 @@ public class PieceCardManager : MonoBehaviour {
 					this.Anime.Play(AnimeMotionName[NextLV]);
 				}
 			}
-			else {
-				// Throws if MaxLV is 0, since the index becomes -1.
+			// With MaxLV 0 (no status data) no motion is played.
+			else if(SPDB.MaxLV > 0) {
 				if(!this.Anime.IsPlaying(AnimeMotionName[SPDB.MaxLV - 1])) {
 					this.Anime.Play(AnimeMotionName[SPDB.MaxLV - 1]);
 				}

@@ -371,6 +371,7 @@ public class ResultWindowManager : MonoBehaviour
 
 				// Counts up by 10 per tick and is clamped to the four-digit display limit; an
 				// overshoot is snapped back to the target, e.g. target 675: ... 670, 680 -> 675.
+				// Reaching the limit also ends the count, so a target past 9999 stops on 9999.
 				if (Type_1_ResSetCount < Type_1_ResCount)
 				{
 					Type_1_ResSetCount += 10;
@@ -383,9 +384,9 @@ public class ResultWindowManager : MonoBehaviour
 					//ビープ音
 					if (SystemEngine.Instance.Sound_On) SoundManager.Instance.SEPlay (SE_TAG.NumCounter, true);
 
-					if(Type_1_ResCount < Type_1_ResSetCount)
+					if(Type_1_ResCount < Type_1_ResSetCount || 9999 == Type_1_ResSetCount)
 					{
-						Type_1_ResSetCount = Type_1_ResCount;
+						Type_1_ResSetCount = Mathf.Min(Type_1_ResCount, 9999);
 
 						f_ActCH = true;
 						StartCoroutine (ActCountPlus ());
@@ -424,9 +425,9 @@ public class ResultWindowManager : MonoBehaviour
 					//ビープ音
 					if (SystemEngine.Instance.Sound_On) SoundManager.Instance.SEPlay (SE_TAG.NumCounter, true);
 
-					if(Type_2_ResCount < Type_2_ResSetCount)
+					if(Type_2_ResCount < Type_2_ResSetCount || 9999 == Type_2_ResSetCount)
 					{
-						Type_2_ResSetCount = Type_2_ResCount;
+						Type_2_ResSetCount = Mathf.Min(Type_2_ResCount, 9999);
 
 						f_ActCH = true;
 						StartCoroutine (ActCountPlus ());
@@ -463,9 +464,9 @@ public class ResultWindowManager : MonoBehaviour
 					//ビープ音
 					if (SystemEngine.Instance.Sound_On) SoundManager.Instance.SEPlay (SE_TAG.NumCounter, true);
 
-					if(Type_3_ResCount < Type_3_ResSetCount)
+					if(Type_3_ResCount < Type_3_ResSetCount || 9999 == Type_3_ResSetCount)
 					{
-						Type_3_ResSetCount = Type_3_ResCount;
+						Type_3_ResSetCount = Mathf.Min(Type_3_ResCount, 9999);
 
 						f_ActCH = true;
 						StartCoroutine (ActCountPlus ());
@@ -502,9 +503,9 @@ public class ResultWindowManager : MonoBehaviour
 					//ビープ音
 					if (SystemEngine.Instance.Sound_On) SoundManager.Instance.SEPlay (SE_TAG.NumCounter, true);
 
-					if(Type_4_ResCount < Type_4_ResSetCount)
+					if(Type_4_ResCount < Type_4_ResSetCount || 9999 == Type_4_ResSetCount)
 					{
-						Type_4_ResSetCount = Type_4_ResCount;
+						Type_4_ResSetCount = Mathf.Min(Type_4_ResCount, 9999);
 
 						f_ActCH = true;
 						StartCoroutine (ActCountPlus ());
@@ -541,9 +542,9 @@ public class ResultWindowManager : MonoBehaviour
 					//ビープ音
 					if (SystemEngine.Instance.Sound_On) SoundManager.Instance.SEPlay (SE_TAG.NumCounter, true);
 
-					if(Clear_Bonus < Clear_BonusSetCount)
+					if(Clear_Bonus < Clear_BonusSetCount || 9999 == Clear_BonusSetCount)
 					{
-						Clear_BonusSetCount = Clear_Bonus;
+						Clear_BonusSetCount = Mathf.Min(Clear_Bonus, 9999);
 
 						f_ActCH = true;
 						StartCoroutine (ActCountPlus ());
@@ -571,23 +572,23 @@ public class ResultWindowManager : MonoBehaviour
 			{
 				CountDownWaitCount = 0;
 
-				// ResFundSetCount is clamped to 9999 although its display has five digits, so a
-				// total above 9999 never overshoots and the count stops on the else branch.
+				// ResFundSetCount is clamped to its five-digit display; reaching that limit ends
+				// the count as an overshoot does.
 				if (ResFundSetCount < ResFundCount)
 				{
 					ResFundSetCount += 10;
 
-					if(9999 < ResFundSetCount)
+					if(99999 < ResFundSetCount)
 					{
-						ResFundSetCount = 9999;
+						ResFundSetCount = 99999;
 					}
 
 					//ビープ音
 					if (SystemEngine.Instance.Sound_On) SoundManager.Instance.SEPlay (SE_TAG.NumCounter, true);
 
-					if(ResFundCount < ResFundSetCount)
+					if(ResFundCount < ResFundSetCount || 99999 == ResFundSetCount)
 					{
-						ResFundSetCount = ResFundCount;
+						ResFundSetCount = Mathf.Min(ResFundCount, 99999);
 
 						f_ActCH = true;
 						StartCoroutine (ActCountPlus ());
@@ -644,10 +645,12 @@ public class ResultWindowManager : MonoBehaviour
 						}
 					}
 
-					// Drain finished once it goes below zero; it is shown as 0.
+					// Drain finished once it goes below zero; it is shown as 0, and the total as the
+					// fund the reward was paid into.
 					if(ResFundSetCount < 0)
 					{
 						ResFundSetCount = 0;
+						ResTotalFundSetCount = UserManager.Instance.MyFund;
 
 						f_ActCH = true;
 						StartCoroutine (ActCountPlus ());
@@ -679,8 +682,8 @@ public class ResultWindowManager : MonoBehaviour
 		//=================================================================
 		case 8:
 			// Skip: jumps every display to its final value and pays the reward at once.
-			// OnResultSkip only allows entry up to step 6, before step 5 has paid, so the reward
-			// is paid a single time.
+			// OnResultSkip only allows entry up to step 5, before it has paid, so the reward is
+			// paid a single time.
 			Type_1_ResSetCount		= Type_1_ResCount;
 			ResultSetDisp( RESULTDISPTAG.TYPE_1_Res, Type_1_ResSetCount );
 			Type_2_ResSetCount		= Type_2_ResCount;
@@ -950,8 +953,8 @@ public class ResultWindowManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Skip is ignored during a step transition and after step 6, so it cannot re-enter once the
-	/// run is done.
+	/// Skip is ignored during a step transition and after step 5, so it cannot re-enter once the
+	/// reward is paid.
 	/// </summary>
 	public		void		OnResultSkip()
 	{
@@ -959,7 +962,7 @@ public class ResultWindowManager : MonoBehaviour
 
 		if (!f_Start || f_ActCH) return;
 
-		if (6 < nAct) return;
+		if (5 < nAct) return;
 
 		if (SystemEngine.Instance.Sound_On) SoundManager.Instance.SEPlay(SE_TAG.Button, false);
 

@@ -142,13 +142,14 @@ public struct STAGEDATAPARAM
 			string[] tmpstr = TxtList[80+y].ToString().Split(',');
 			for ( int x = 0 ; x < tmpstr.Length ; x ++ )
 			{
+				string tmpstr2 = tmpstr[x].Trim();
 				//	ヒーローがルート妨害の存在する可能性
-				if ( tmpstr[x] == "*" )
+				if ( tmpstr2 == "*" )
 				{
 					RouteFlagList.Add( 1 );
 				}
 				//	ヒーローの妨害できないルート地点
-				else if ( tmpstr[x] != string.Empty && tmpstr[x] != System.Environment.NewLine && tmpstr[x]!="*" )
+				else if ( tmpstr2 != string.Empty && tmpstr2 != System.Environment.NewLine && tmpstr2!="*" )
 				{
 					RouteFlagList.Add( 0 );
 				}
@@ -191,6 +192,9 @@ public struct STAGEDATAPARAM
 			v2Parent = v2Next;
 			v2Distination = v2Route;
 		}
+		
+		//	探査済みにする(通路がループしていても同じ地点は一度だけ)
+		RouteFlagList[ (int)(v2Parent.y*16+v2Parent.x) ] = 0;
 		
 		//-----------------------------------------
 		//	上
@@ -299,6 +303,9 @@ public struct STAGEDATAPARAM
 			v2Parent = v2Next;
 			v2Distination = v2Route;
 		}
+		
+		//	探査済みにする(通路がループしていても同じ地点は一度だけ)
+		RouteFlagList[ (int)(v2Parent.y*16+v2Parent.x) ] = 0;
 		
 		//-----------------------------------------
 		//	上

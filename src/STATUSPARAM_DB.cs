@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using UnityEngine;
 
@@ -61,16 +62,15 @@ public struct STATUSPARAM_DB {
 		// スーツ情報
 		for(int i = 0 ; i < MaxLV ; i++) {
 			// Columns in order: level, cost, HP, attack, attack interval, recovery, recovery
-			// interval. float.Parse uses the current culture, so the decimal separator depends on
-			// it.
+			// interval. Decimals are read with a point whatever the device's culture.
 			string[] split = list[2 + i].Split(',');
 			Lv[i]					= int.Parse(split[0]);
 			Money[i]				= int.Parse(split[1]);
 			HP[i]					= int.Parse(split[2]);
 			ATK[i]					= int.Parse(split[3]);
-			ATKInterval[i]			= float.Parse(split[4]);
+			ATKInterval[i]			= float.Parse(split[4], CultureInfo.InvariantCulture);
 			LifeRecovery[i]			= int.Parse(split[5]);
-			RecoveryInterval[i]		= float.Parse(split[6]);
+			RecoveryInterval[i]		= float.Parse(split[6], CultureInfo.InvariantCulture);
 		}
 	}
 

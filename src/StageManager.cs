@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System.IO;
+using System.Globalization;
 
 /// <summary>
 /// Builds the stage select buttons or sets up a chosen stage, depending on modeType when Init is
@@ -152,7 +153,7 @@ public class StageManager : MonoBehaviour
 				if (valueLine.IndexOf("// ") == -1)
 				{
 					string[] strAry = valueLine.Split(',');
-					v3SelectBtnPos.Add (new Vector3(float.Parse (strAry [0]),float.Parse (strAry [1]),0));
+					v3SelectBtnPos.Add (new Vector3(float.Parse (strAry [0], CultureInfo.InvariantCulture),float.Parse (strAry [1], CultureInfo.InvariantCulture),0));
 				}
 			}
 		}

@@ -50,7 +50,7 @@ public class SystemEngine : MonoBehaviour {
 				instance = (SystemEngine)FindObjectOfType(typeof(SystemEngine));
 				
 				if(instance == null) {
-					Instance.LogError("SystemEngine Instance Error");
+					Debug.LogError("SystemEngine Instance Error");
 				}
 			}
 
@@ -532,9 +532,9 @@ public class SystemEngine : MonoBehaviour {
 		
     }
 
-    public uint GetCurrentUnixTimestampMillis()
+    public ulong GetCurrentUnixTimestampMillis()
     {
-        return (uint)((DateTime.UtcNow - UnixEpoch).TotalMilliseconds);
+        return (ulong)((DateTime.UtcNow - UnixEpoch).TotalMilliseconds);
     }
     public uint GetCurrentUnixTimestampSeconds()
     {

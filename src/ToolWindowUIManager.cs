@@ -853,6 +853,8 @@ public class ToolWindowUIManager : MonoBehaviour{
             Vector3 vLocalCardPos = TrsCardRoot.transform.localPosition;
             vLocalCardPos.x = SelectCard * -540f;
             TrsCardRoot.transform.localPosition = vLocalCardPos;
+            // The strip stands on the card now, so a scroll still under way is over.
+            f_SelectCardMove = false;
             // NextLV marks the card as showing a level-up preview. OnLevelUp and OnLevelUpCancel
             // reset it to -1.
             PCMList[SelectCard].NextLV = NowLv+1;

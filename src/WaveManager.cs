@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using System.Globalization;
 
 /// <summary>
 /// Scene singleton that loads a stage's wave text data and spawns one NPC per interval, then waits
@@ -315,10 +316,10 @@ public struct WAVEDATE{
 		
 		
 		//変数に展開
-		StartIntervalTime = float.Parse(strData[0]);
-		NextWaveIntervalTime = float.Parse(strData[1]);
+		StartIntervalTime = float.Parse(strData[0], CultureInfo.InvariantCulture);
+		NextWaveIntervalTime = float.Parse(strData[1], CultureInfo.InvariantCulture);
 		ClearBonus = int.Parse(strData[2]);
-		CharctorBonus = float.Parse(strData[3]);
+		CharctorBonus = float.Parse(strData[3], CultureInfo.InvariantCulture);
 		MaxWaveNum = int.Parse(strData[4]);
 
 		//グループＩＤ配列作成
@@ -429,7 +430,7 @@ public struct NPCPARAMDATA{
 		string[] strBuff =   strData.Split(',');
 		//レベルステータスにあてはめ
 		TypeID = int.Parse(strBuff[0]);
-		NextIntervalTime = float.Parse(strBuff[1]);
+		NextIntervalTime = float.Parse(strBuff[1], CultureInfo.InvariantCulture);
 		NowLv = int.Parse(strBuff[2]);
 	}
 
@@ -516,11 +517,11 @@ public struct NPCPARAMSTAUS{
 		string[] strBuff =   strData.Split(',');
 		//各変数にあてはめ
 		Lv = int.Parse(strBuff[0]);
-		MoveSpeed = float.Parse(strBuff[1]);
-		AttackInterval = float.Parse(strBuff[2]);
+		MoveSpeed = float.Parse(strBuff[1], CultureInfo.InvariantCulture);
+		AttackInterval = float.Parse(strBuff[2], CultureInfo.InvariantCulture);
 		HP = int.Parse(strBuff[3]);
 		ATK = int.Parse(strBuff[4]);
-		SearchLength = float.Parse(strBuff[5]);
+		SearchLength = float.Parse(strBuff[5], CultureInfo.InvariantCulture);
 		Bonus = int.Parse(strBuff[6]);
 	}
 }

@@ -166,8 +166,8 @@ public class tk2dAnimationManager : MonoBehaviour {
 		{
 			GameObject obj = Instantiate (ChildObj, transform.position, transform.rotation) as GameObject;
 			// The child goes under this object's parent, not under this object, so it outlives the
-			// Destroy that follows.
-			obj.transform.parent = transform.parent;
+			// Destroy that follows; where that parent is ParentObj, it goes under ParentObj's parent.
+			obj.transform.parent = (ParentObj != null && ParentObj.transform == transform.parent) ? ParentObj.transform.parent : transform.parent;
 			obj = null;
 		}
 	}

@@ -51,6 +51,9 @@ public class tk2dEffectManager : MonoBehaviour {
 		{
 			FadeObj.SetActiveRecursively(true);
 			f_FadeOut = true;
+			// A fade-in still running is ended, so the two never work against each other.
+			f_FadeIn = false;
+			f_isFadeIn = false;
 			// Fade-out starts fully transparent and Update raises the alpha to 1.
 			FadeSprite.color = Color.clear;
 			fadeColor        = Color.clear;
@@ -74,10 +77,11 @@ public class tk2dEffectManager : MonoBehaviour {
 	{
 		if(FadeObj)
 		{
-			// Fade-in does not clear f_FadeOut; if both are set, FadeShow runs both steps each
-			// frame and they work against each other.
+			// A fade-out still running is ended, so the two never work against each other.
 			FadeObj.SetActiveRecursively(true);
 			f_FadeIn = true;
+			f_FadeOut = false;
+			f_isFadeOut = false;
 			FadeSprite.color = Color.black;
 			fadeColor        = Color.black;
 		}

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
 using UnityEngine;
@@ -82,6 +83,7 @@ public class CombatTests
 		Assert.Empty(Heroes);
 		NPCManager first = FirstHero();
 		Assert.Equal(sdp.NPCStartPos, At(first));
+		Assert.Equal(At(first), first.ConvertTipPos(first.transform.position));
 		var walked = new HashSet<Vector2>();
 		for(int i = 0; i < 4 * 60; i++) { Player.Frame(); walked.Add(At(first)); }
 		Assert.Subset(new HashSet<Vector2>(sdp.RouteList.Concat(new[] { sdp.NPCStartPos })), walked);
@@ -158,6 +160,20 @@ public class CombatTests
 		Assert.Equal(damage, hero.MaxHP - hero.HP);
 	}
 
+	// A bullet whose target has left its line flies on and is removed off the screen.
+	[Fact]
+	public void ABulletThatMissesItsTargetIsRemovedOffTheScreen()
+	{
+		GameRun.StartStage(1);
+		Place(3, 8, 14);
+		NPCManager hero = Hold(FirstHero(), 10, 15);
+		MagicBulletManager bullet = null;
+		Assert.True(Until(() => (bullet = (MagicBulletManager)UnityEngine.Object.FindObjectOfType(typeof(MagicBulletManager))) != null, 3));
+		Player.Frames(2);											// the bullet has taken its heading
+		Hold(hero, 0, 0);
+		Assert.True(Until(() => bullet == null, 4));
+	}
+
 	[Theory]
 	[InlineData(5, "Magic_MP", 10)]
 	[InlineData(6, "Magic_MW", 18)]
@@ -184,6 +200,34 @@ public class CombatTests
 		Assert.Contains(new Vector2(0, 12), walked);
 		Assert.Equal(sdp.RouteMList.Last(), At(magic));
 		Assert.Equal(2, GoalTipManager.Instance.HP);
+	}
+
+	// A device whose culture writes a decimal comma reads the data's decimal point all the same.
+	[Fact]
+	public void WaveDataKeepsItsDecimalPointInACommaCulture()
+	{
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+		try {
+			NPCPARAMDATA data = new NPCPARAMDATA();
+			data.InitSet("0,1.5,0");
+			Assert.Equal(1.5f, data.NextIntervalTime);
+		}
+		finally {
+			CultureInfo.CurrentCulture = culture;
+		}
+	}
+
+	// A route table with an open two-by-two area is searched to its end, each cell once.
+	[Fact]
+	public void ARouteWithALoopIsListedOnce()
+	{
+		STAGEDATAPARAM sdp = new STAGEDATAPARAM();
+		sdp.LoadingParam("Stage/Stage_Loop");
+		Assert.Equal(sdp.RouteList.Distinct(), sdp.RouteList);
+		Assert.Equal(sdp.RouteMList.Distinct(), sdp.RouteMList);
+		Assert.Contains(new Vector2(11, 15), sdp.RouteList);
+		Assert.Contains(new Vector2(11, 15), sdp.RouteMList);
 	}
 
 	[Fact]

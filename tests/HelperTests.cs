@@ -212,6 +212,26 @@ public class Tk2dHelperTests
 		Assert.True(withParentObj ? owner == null && anim != null : anim == null);
 	}
 
+	// With ParentObj this object's own parent, ChildObj is made beside that parent, so it outlives it.
+	[Fact]
+	public void AnimationPlayedOnceWithItsParentAsParentObjLeavesChildObjAlive()
+	{
+		GameObject holder = null;
+		tk2dAnimationManager anim = HelperScene.Load(() => {
+			holder = new GameObject("Holder");
+			GameObject go = HelperScene.Child(holder, "Anim");
+			go.AddComponent<tk2dSpriteAnimator>();
+			return go.AddComponent<tk2dAnimationManager>();
+		});
+		anim.ChildObj = HelperScene.Prefab("Smoke", typeof(MessageRecorder));
+		anim.ParentObj = holder;
+		anim.SetOnceDead(true);
+		anim.Play("Burst");
+		Player.Frames(35);
+		Assert.True(holder == null);
+		Assert.NotNull(UnityEngine.Object.FindObjectOfType(typeof(MessageRecorder)));
+	}
+
 	static string Describe(GameObject go)
 	{
 		Player.Out = new StringWriter();
@@ -402,8 +422,31 @@ public class SystemEngineTests
 		Assert.Equal(1000000000u, se.ConvertDateTimeToUnixTime(at));
 		Assert.Equal(at, se.ConvertUnixTimeToDateTime(1000000000).ToUniversalTime());
 		Assert.InRange((long)se.GetCurrentUnixTimestampSeconds() - se.ConvertDateTimeToUnixTime(DateTime.Now), -1, 1);
+		Assert.InRange((long)(se.GetCurrentUnixTimestampMillis() / 1000) - se.GetCurrentUnixTimestampSeconds(), -1, 1);
 		Assert.Equal("2001-09-09 01:46:40", se.DateTimeToString(at));
 		Assert.InRange((DateTime.Now - DateTime.ParseExact(se.GetNowDateToString(), "yyyy-MM-dd HH:mm:ss", null)).TotalSeconds, 0, 2);
+	}
+
+	[Fact]
+	public void TheInstanceIsNullWithoutASystemEngineInTheScene()
+	{
+		HelperScene.Load(() => 0);
+		Assert.Null(SystemEngine.Instance);
+	}
+
+	// A fade-in started while the fade-out still runs takes over and ends clear.
+	[Fact]
+	public void AFadeInStartedDuringAFadeOutEndsClear()
+	{
+		GameRun.Start();
+		GameRun.Do("key Escape", "wait 3");
+		tk2dEffectManager fade = SystemEngine.Instance.FadeObj;
+		fade.FadeOutShow();
+		GameRun.Do("wait 0.5");
+		fade.FadeInShow();
+		GameRun.Do("wait 3");
+		Assert.False(fade.GetFadeInFlag() || fade.GetFadeOutFlag() || fade.isFadeOutEvent());
+		Assert.Equal(0f, fade.FadeSprite.color.a);
 	}
 
 	[Fact]

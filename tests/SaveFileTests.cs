@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using Xunit;
 
 public class SaveFileTests
@@ -19,6 +20,7 @@ public class SaveFileTests
 		Assert.Equal(2, lines.Length);
 		Assert.All(lines, line => Assert.False(int.TryParse(line, out _)));
 		Assert.DoesNotContain("3300", File.ReadAllText(GameRun.SavePath));
+		Assert.Equal("3 3300", string.Join(" ", lines.Select(FileIO.Instance.AES.Decode)));
 
 		GameRun.Start(false);
 		Assert.Equal(3, UserManager.Instance.ProgStageNum);

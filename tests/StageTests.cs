@@ -68,6 +68,11 @@ public class StageTests
 		Assert.Equal(-1080f, ToolWindowUIManager.Instance.TrsCardRoot.localPosition.x);
 		GameRun.Do("press ArrowLBtn", "wait 0.3");
 		Assert.Equal(1, ToolWindowUIManager.Instance.SelectCard);
+		// A level-up opened while the strip still scrolls leaves the strip free once it closes.
+		Drag(3, 2);
+		GameRun.Do("press SummonBtn", "wait 0.1", "press ArrowRBtn", "tap " + GameRun.Tile(3, 2), "press LevelUpCancelBtn");
+		GameRun.Do("press ArrowRBtn", "wait 0.3");
+		Assert.Equal(2, ToolWindowUIManager.Instance.SelectCard);
 	}
 
 	[Fact]
@@ -142,6 +147,30 @@ public class StageTests
 		Assert.False(GameMainManager.Instance.f_GameClear);
 		Assert.Contains("Mao_Castle_1", GameRun.Show("MaoRoot"));
 		Assert.DoesNotContain("CharTip", GameRun.Show("CharaRoot"));
+	}
+
+	// Skip is not taken once step 5 has paid, so the reward is paid once.
+	[Fact]
+	public void SkipDuringTheFundTransferPaysTheRewardOnce()
+	{
+		ClearStage1("wait 30");
+		for(int i = 0; i < 20 * 60 && ResultWindowManager.Instance.nAct < 6; i++) { Player.Frame(); }
+		GameRun.Do("press ResultSkipBtn", "wait 3");
+		Assert.Equal(3500, UserManager.Instance.MyFund);
+		Assert.Equal(10, ResultWindowManager.Instance.nAct);
+	}
+
+	// A clear bonus past the four-digit count is counted to its end and paid.
+	[Fact]
+	public void ARewardPastTheFourDigitCountIsCountedAndPaid()
+	{
+		GameRun.StartStage(1);
+		WaveManager.Instance.WD.ClearBonus = 10000;
+		Drag(3, 2);
+		GameRun.Do("press SummonBtn", "wait 150");
+		Assert.Equal(10, ResultWindowManager.Instance.nAct);
+		Assert.Equal(13300, UserManager.Instance.MyFund);
+		Assert.Equal(13300, GameRun.Digits("ResultTotal"));
 	}
 
 	[Fact]

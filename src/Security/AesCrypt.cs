@@ -75,7 +75,8 @@ namespace Security
 			using(var ms = new MemoryStream(clearData)){
 				using(var stream = new CryptoStream(ms, _decoder, CryptoStreamMode.Read)){
 					using(var sr = new StreamReader(stream, Encoding.Unicode)){
-						clearText = sr.ReadToEnd();
+						// 暗号化時のゼロ埋めを取り除く
+						clearText = sr.ReadToEnd().TrimEnd('\0');
 						ms.Flush();
 					}
 				}
