@@ -6,7 +6,7 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
-// Issue 4: the waves and the combat of a stage, played through the scene. Where the waves would take long to bring
+// The waves and the combat of a stage, played through the scene. Where the waves would take long to bring
 // a hero of some type to some tile, the test turns a wave's hero into that type, from its Param/NPC file, or holds
 // it on a tile (f_Test2 stops its walk).
 public class CombatTests

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Issue 4: placing and levelling monsters, the stage's result and buying gold, played through the scene.
+// Placing and levelling monsters, the stage's result and buying gold, played through the scene.
 public class StageTests
 {
 	// Drags the selected card onto tile (x, y); the summon button shows on the next frame.
@@ -127,7 +127,7 @@ public class StageTests
 		Assert.Contains("ResultTotal_2 (368, 320, -11) sprite 5", GameRun.Show("ResultTotal"));
 		GameRun.Do("press ResultSelectBtn", "wait 3");
 		Assert.Contains("StageSelectBtn_2", GameRun.Show("StageSelect"));
-		// Issue 8: past ClearCallWait the clear does not come back, and stage 2 starts from its button
+		// Past ClearCallWait the clear does not come back, and stage 2 starts from its button
 		GameRun.Do("press StageSelectBtn_2", "wait 4");
 		Assert.Contains("Mao_Castle_2", GameRun.Show("MaoRoot"));
 		Assert.Equal("", GameRun.Show("ResultWindow"));
