@@ -222,7 +222,7 @@ public class CharTipController : MonoBehaviour
 
 				// The level-up menu opens only in the main game scene (number 1), in main mode,
 				// and after the unit has been placed.
-				if (SystemEngine.Instance.GameSceneNum != 1 || StageManager.Instance.modeType != StageManager.MODE_TYPE_TAG.MAIN) {
+				if (SystemEngine.Instance.GameSceneNum != (int)SystemEngine.SCENE_NAME.Game || StageManager.Instance.modeType != StageManager.MODE_TYPE_TAG.MAIN) {
 						return;
 				}
 

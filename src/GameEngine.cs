@@ -31,13 +31,13 @@ public class GameEngine : MonoBehaviour
 				// Scene 0 starts the title, scene 1 starts the main game, and scene 2 or any other
 				// number starts nothing.
 				switch (SystemEngine.Instance.GameSceneNum) {
-				case 0:
+				case (int)SystemEngine.SCENE_NAME.Title:
 						TitleManager.Instance.Init ();
 						break;
-				case 1:
+				case (int)SystemEngine.SCENE_NAME.Game:
 						GameMainManager.Instance.Init ();
 						break;
-				case 2:
+				case (int)SystemEngine.SCENE_NAME.Ending:
 						break;
 				}
 		}

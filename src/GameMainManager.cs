@@ -247,7 +247,7 @@ public class GameMainManager : MonoBehaviour
             switch (SystemEngine.Instance.GameSceneNum)
             {
                 // In game scene 1 the menu window is shown in place of the exit window.
-                case 1:
+                case (int)SystemEngine.SCENE_NAME.Game:
                     MenuWindowShow();
                     break;
                 default:
@@ -690,7 +690,7 @@ public class GameMainManager : MonoBehaviour
 
         GameMainManager.Instance.Phase = 0;
         GameMainManager.Instance.f_Init = false;
-        SystemEngine.Instance.NextGameSceneNum = 1;
+        SystemEngine.Instance.NextGameSceneNum = (int)SystemEngine.SCENE_NAME.Game;
         SystemEngine.Instance.SceneChange(false);
     }
 
@@ -709,7 +709,7 @@ public class GameMainManager : MonoBehaviour
 
         TitleManager.Instance.f_Init = false;
         StageManager.Instance.modeType = StageManager.MODE_TYPE_TAG.SELECT;
-        SystemEngine.Instance.NextGameSceneNum = 0;
+        SystemEngine.Instance.NextGameSceneNum = (int)SystemEngine.SCENE_NAME.Title;
         SystemEngine.Instance.SceneChange(false);
     }
 

@@ -50,7 +50,7 @@ public class GameOverWindowManager : MonoBehaviour
         // scene change.
         GameMainManager.Instance.Phase = 1;
         GameMainManager.Instance.f_Init = false;
-        SystemEngine.Instance.NextGameSceneNum = 1;
+        SystemEngine.Instance.NextGameSceneNum = (int)SystemEngine.SCENE_NAME.Game;
         SystemEngine.Instance.SceneChange(false);
     }
 
@@ -85,7 +85,7 @@ public class GameOverWindowManager : MonoBehaviour
 
         TitleManager.Instance.f_Init = false;
         StageManager.Instance.modeType = StageManager.MODE_TYPE_TAG.SELECT;
-        SystemEngine.Instance.NextGameSceneNum = 0;
+        SystemEngine.Instance.NextGameSceneNum = (int)SystemEngine.SCENE_NAME.Title;
         SystemEngine.Instance.SceneChange(false);
     }
 
@@ -108,7 +108,7 @@ public class GameOverWindowManager : MonoBehaviour
 
         GameMainManager.Instance.Phase = 0;
         GameMainManager.Instance.f_Init = false;
-        SystemEngine.Instance.NextGameSceneNum = 1;
+        SystemEngine.Instance.NextGameSceneNum = (int)SystemEngine.SCENE_NAME.Game;
         SystemEngine.Instance.SceneChange(false);
     }
 }

@@ -429,7 +429,7 @@ public class NPCManager : MonoBehaviour
 			return;
 		}
 
-		if (SystemEngine.Instance.GameSceneNum != 1 ||
+		if (SystemEngine.Instance.GameSceneNum != (int)SystemEngine.SCENE_NAME.Game ||
 			StageManager.Instance.modeType != StageManager.MODE_TYPE_TAG.MAIN) {
 			return;
 		}

@@ -996,7 +996,7 @@ public class ResultWindowManager : MonoBehaviour
 		GameMainManager.Instance.Phase = 1;
 
 		GameMainManager.Instance.f_Init = false;
-		SystemEngine.Instance.NextGameSceneNum = 1;
+		SystemEngine.Instance.NextGameSceneNum = (int)SystemEngine.SCENE_NAME.Game;
 		SystemEngine.Instance.SceneChange(false);
 	}
 
@@ -1029,7 +1029,7 @@ public class ResultWindowManager : MonoBehaviour
 		GameMainManager.Instance.Phase = 0;
 
 		GameMainManager.Instance.f_Init = false;
-		SystemEngine.Instance.NextGameSceneNum = 1;
+		SystemEngine.Instance.NextGameSceneNum = (int)SystemEngine.SCENE_NAME.Game;
 		SystemEngine.Instance.SceneChange(false);
 
 		f_Start = false;

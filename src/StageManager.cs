@@ -281,7 +281,7 @@ public class StageManager : MonoBehaviour
 		GameMainManager.Instance.Phase = 1;
 		
 		GameMainManager.Instance.f_Init = false;
-		SystemEngine.Instance.NextGameSceneNum = 1;
+		SystemEngine.Instance.NextGameSceneNum = (int)SystemEngine.SCENE_NAME.Game;
 		SystemEngine.Instance.SceneChange(false);
 	}
 
@@ -289,7 +289,7 @@ public class StageManager : MonoBehaviour
 	public		void		FundDispUpdate()
 	{
 		//シーンがステージセレクトでない場合は弾く
-		if (SystemEngine.Instance.GameSceneNum != 1) return;
+		if (SystemEngine.Instance.GameSceneNum != (int)SystemEngine.SCENE_NAME.Game) return;
 
 		// Shows the fund as five digits, least significant first; higher digits are dropped.
 		int		def		= UserManager.Instance.MyFund;

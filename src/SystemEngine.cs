@@ -245,7 +245,7 @@ public class SystemEngine : MonoBehaviour {
 		
 		isSceneChange = false;
 		ProgressStateNumber = -1;
-		GameSceneNum = 0;
+		GameSceneNum = (int)SCENE_NAME.Title;
 		// シーンのオブジェを初期非表示	//
 		if(SceneObj.Length > 0)
 		{

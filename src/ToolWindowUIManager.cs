@@ -137,7 +137,7 @@ public class ToolWindowUIManager : MonoBehaviour{
 //    外出し
     public void BootCheck(){
         // Outside scene 1 or main mode, the card UI is hidden every frame.
-        if(SystemEngine.Instance.GameSceneNum != 1 || StageManager.Instance.modeType != StageManager.MODE_TYPE_TAG.MAIN){
+        if(SystemEngine.Instance.GameSceneNum != (int)SystemEngine.SCENE_NAME.Game || StageManager.Instance.modeType != StageManager.MODE_TYPE_TAG.MAIN){
             Hide();
         }
     }
@@ -212,7 +212,7 @@ public class ToolWindowUIManager : MonoBehaviour{
 
     public void ActionControllCheck(){
         if(SystemEngine.Instance.isStop || SystemEngine.Instance.isSystemStop){return;}
-        if(SystemEngine.Instance.GameSceneNum != 1 || StageManager.Instance.modeType != StageManager.MODE_TYPE_TAG.MAIN){return;}
+        if(SystemEngine.Instance.GameSceneNum != (int)SystemEngine.SCENE_NAME.Game || StageManager.Instance.modeType != StageManager.MODE_TYPE_TAG.MAIN){return;}
         if(f_SelectCardMove){
             return;
         }
@@ -414,7 +414,7 @@ public class ToolWindowUIManager : MonoBehaviour{
 
     public void ArrowBtnSetUp(){
         if(SystemEngine.Instance.isStop || SystemEngine.Instance.isSystemStop){return;}
-        if(SystemEngine.Instance.GameSceneNum != 1){
+        if(SystemEngine.Instance.GameSceneNum != (int)SystemEngine.SCENE_NAME.Game){
             ArrowBtnLObj.active = false;
             ArrowBtnLObj.SetActiveRecursively(false);
             ArrowBtnRObj.active = false;
@@ -684,7 +684,7 @@ public class ToolWindowUIManager : MonoBehaviour{
 
     public void SummonSetBtnUpdate(){
         if(SystemEngine.Instance.isStop || SystemEngine.Instance.isSystemStop){return;}
-        if(SystemEngine.Instance.GameSceneNum != 1 || StageManager.Instance.modeType != StageManager.MODE_TYPE_TAG.MAIN){return;}
+        if(SystemEngine.Instance.GameSceneNum != (int)SystemEngine.SCENE_NAME.Game || StageManager.Instance.modeType != StageManager.MODE_TYPE_TAG.MAIN){return;}
         if(UIMode != UIMODE_TAG.PROVISON_SUMMON){
             if(SummonSetBtnObj.active){
                 SummonSetBtnObj.active = false;
@@ -781,7 +781,7 @@ public class ToolWindowUIManager : MonoBehaviour{
     }
 
     public void FundDispUpdate(){
-        if(SystemEngine.Instance.GameSceneNum != 1 || StageManager.Instance.modeType != StageManager.MODE_TYPE_TAG.MAIN){return;}
+        if(SystemEngine.Instance.GameSceneNum != (int)SystemEngine.SCENE_NAME.Game || StageManager.Instance.modeType != StageManager.MODE_TYPE_TAG.MAIN){return;}
         int FundLog = FoundNum; //FoundNum
         // The fund display is fixed at five digits, least significant first. A value of 100000 or
         // more shows only its lower five digits.
@@ -799,7 +799,7 @@ public class ToolWindowUIManager : MonoBehaviour{
 
     public void WaveMaxNumSet(){
         if(SystemEngine.Instance.isStop || SystemEngine.Instance.isSystemStop){return;}
-        if(SystemEngine.Instance.GameSceneNum != 1){return;}
+        if(SystemEngine.Instance.GameSceneNum != (int)SystemEngine.SCENE_NAME.Game){return;}
         if(StageManager.Instance.modeType != StageManager.MODE_TYPE_TAG.MAIN){return;}
         if(WaveManager.Instance == null){return;}
         int WaveNumLog = WaveManager.Instance.WaveMaxNum;
@@ -812,7 +812,7 @@ public class ToolWindowUIManager : MonoBehaviour{
 
     public void WaveNumUpdate(){
         if(SystemEngine.Instance.isStop || SystemEngine.Instance.isSystemStop){return;}
-        if(SystemEngine.Instance.GameSceneNum != 1){return;}
+        if(SystemEngine.Instance.GameSceneNum != (int)SystemEngine.SCENE_NAME.Game){return;}
         if(StageManager.Instance.modeType != StageManager.MODE_TYPE_TAG.MAIN){return;}
         if(WaveManager.Instance == null){return;}
         WaveMaxNumSet();
@@ -865,7 +865,7 @@ public class ToolWindowUIManager : MonoBehaviour{
     //レベルアップ用ボタンの表示制御
     public void LevelUpBtnUpdate(){
         if(SystemEngine.Instance.isStop || SystemEngine.Instance.isSystemStop){return;}
-        if(SystemEngine.Instance.GameSceneNum != 1 || StageManager.Instance.modeType != StageManager.MODE_TYPE_TAG.MAIN){return;}
+        if(SystemEngine.Instance.GameSceneNum != (int)SystemEngine.SCENE_NAME.Game || StageManager.Instance.modeType != StageManager.MODE_TYPE_TAG.MAIN){return;}
         if(UIMode != UIMODE_TAG.LVUP){
             if(LevelUpBtnObj.active){
                 LevelUpBtnObj.active = false;
@@ -897,7 +897,7 @@ public class ToolWindowUIManager : MonoBehaviour{
         //ゲーム終了時に操作不可能に設置
         if(GameMainManager.Instance.f_GameOver || GameMainManager.Instance.f_GameClear){return;}
         if(GoalTipManager.Instance != null && GoalTipManager.Instance.f_GameOver){return;}
-        if(SystemEngine.Instance.GameSceneNum != 1 || StageManager.Instance.modeType != StageManager.MODE_TYPE_TAG.MAIN){return;}
+        if(SystemEngine.Instance.GameSceneNum != (int)SystemEngine.SCENE_NAME.Game || StageManager.Instance.modeType != StageManager.MODE_TYPE_TAG.MAIN){return;}
         if(LVUPCTC == null){return;}
         if(SystemEngine.Instance.Sound_On){SoundManager.Instance.SEPlay(SE_TAG.MonsterLvUp);}
         UIMode = UIMODE_TAG.SUMMON;
@@ -927,7 +927,7 @@ public class ToolWindowUIManager : MonoBehaviour{
     //キャンセルボタン（レベルアップ用）
     public void OnLevelUpCancel(){
         if(SystemEngine.Instance.isStop || SystemEngine.Instance.isSystemStop){return;}
-        if(SystemEngine.Instance.GameSceneNum != 1 || StageManager.Instance.modeType != StageManager.MODE_TYPE_TAG.MAIN){return;}
+        if(SystemEngine.Instance.GameSceneNum != (int)SystemEngine.SCENE_NAME.Game || StageManager.Instance.modeType != StageManager.MODE_TYPE_TAG.MAIN){return;}
         //ゲーム終了時に操作不可能に設置
         if(GameMainManager.Instance.f_GameOver || GameMainManager.Instance.f_GameClear){return;}
 

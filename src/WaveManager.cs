@@ -138,7 +138,7 @@ public class WaveManager : MonoBehaviour {
 			if(GoalTipManager.Instance.f_GameOver)return;
 
 		// Runs only in scene 1 and main mode, after the start delay.
-		if(SystemEngine.Instance.GameSceneNum!=1)return;
+		if(SystemEngine.Instance.GameSceneNum!=(int)SystemEngine.SCENE_NAME.Game)return;
 		if(StageManager.Instance.modeType!=StageManager.MODE_TYPE_TAG.MAIN)return;
 		if(!f_Start)return;
 		//次ウェーブチェック
@@ -243,7 +243,7 @@ public class WaveManager : MonoBehaviour {
 		if(GoalTipManager.Instance!=null)
 			if(GoalTipManager.Instance.f_GameOver)return;
 
-		if(SystemEngine.Instance.GameSceneNum!=1)return;
+		if(SystemEngine.Instance.GameSceneNum!=(int)SystemEngine.SCENE_NAME.Game)return;
 		if(StageManager.Instance.modeType!=StageManager.MODE_TYPE_TAG.MAIN)return;
 		if(!f_Start)return;
 
