@@ -481,7 +481,7 @@ public class GameMainManager : MonoBehaviour
 
         switch (Phase)
         {
-            case 0:// STAGE SELECT
+            case (int)SCENE_PHASE_TAG.SELECT:// STAGE SELECT
 
                 // SE
                 if (SystemEngine.Instance.Sound_On)
@@ -505,11 +505,11 @@ public class GameMainManager : MonoBehaviour
                 f_GameOver = false;
                 // Phase is set to -1 after setup so a stale value is not used again; callers must
                 // set Phase before the next Init.
-                Phase = -1;
+                Phase = (int)SCENE_PHASE_TAG.NONE;
                 break;
 
 
-            case 1:// STAGE MAIN
+            case (int)SCENE_PHASE_TAG.MAIN:// STAGE MAIN
 
 
                 // BGM
@@ -528,7 +528,7 @@ public class GameMainManager : MonoBehaviour
                 f_GameOver = false;
 
                 GameScenePhase = GameMainManager.SCENE_PHASE_TAG.MAIN;
-                Phase = -1;
+                Phase = (int)SCENE_PHASE_TAG.NONE;
                 break;
         }
     }
@@ -688,7 +688,7 @@ public class GameMainManager : MonoBehaviour
         ToolWindowUIManager.Instance.Init();
         StageManager.Instance.modeType = StageManager.MODE_TYPE_TAG.SELECT;
 
-        GameMainManager.Instance.Phase = 0;
+        GameMainManager.Instance.Phase = (int)SCENE_PHASE_TAG.SELECT;
         GameMainManager.Instance.f_Init = false;
         SystemEngine.Instance.NextGameSceneNum = (int)SystemEngine.SCENE_NAME.Game;
         SystemEngine.Instance.SceneChange(false);

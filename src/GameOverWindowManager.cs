@@ -48,7 +48,7 @@ public class GameOverWindowManager : MonoBehaviour
 
         // Phase 1 with f_Init cleared makes the next Init shift to the battle phase after the
         // scene change.
-        GameMainManager.Instance.Phase = 1;
+        GameMainManager.Instance.Phase = (int)GameMainManager.SCENE_PHASE_TAG.MAIN;
         GameMainManager.Instance.f_Init = false;
         SystemEngine.Instance.NextGameSceneNum = (int)SystemEngine.SCENE_NAME.Game;
         SystemEngine.Instance.SceneChange(false);
@@ -106,7 +106,7 @@ public class GameOverWindowManager : MonoBehaviour
         ToolWindowUIManager.Instance.Init();
         StageManager.Instance.modeType = StageManager.MODE_TYPE_TAG.SELECT;
 
-        GameMainManager.Instance.Phase = 0;
+        GameMainManager.Instance.Phase = (int)GameMainManager.SCENE_PHASE_TAG.SELECT;
         GameMainManager.Instance.f_Init = false;
         SystemEngine.Instance.NextGameSceneNum = (int)SystemEngine.SCENE_NAME.Game;
         SystemEngine.Instance.SceneChange(false);

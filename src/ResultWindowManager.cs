@@ -993,7 +993,7 @@ public class ResultWindowManager : MonoBehaviour
 		//ゲーム状態初期化
 		//=================================================================
 		StageManager.Instance.modeType = StageManager.MODE_TYPE_TAG.MAIN;
-		GameMainManager.Instance.Phase = 1;
+		GameMainManager.Instance.Phase = (int)GameMainManager.SCENE_PHASE_TAG.MAIN;
 
 		GameMainManager.Instance.f_Init = false;
 		SystemEngine.Instance.NextGameSceneNum = (int)SystemEngine.SCENE_NAME.Game;
@@ -1026,7 +1026,7 @@ public class ResultWindowManager : MonoBehaviour
 		//ゲーム状態初期化
 		//=================================================================
 		StageManager.Instance.modeType = StageManager.MODE_TYPE_TAG.SELECT;
-		GameMainManager.Instance.Phase = 0;
+		GameMainManager.Instance.Phase = (int)GameMainManager.SCENE_PHASE_TAG.SELECT;
 
 		GameMainManager.Instance.f_Init = false;
 		SystemEngine.Instance.NextGameSceneNum = (int)SystemEngine.SCENE_NAME.Game;

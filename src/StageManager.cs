@@ -278,7 +278,7 @@ public class StageManager : MonoBehaviour
 		SelectStageNum	= num;
 		modeType		= StageManager.MODE_TYPE_TAG.MAIN;
 
-		GameMainManager.Instance.Phase = 1;
+		GameMainManager.Instance.Phase = (int)GameMainManager.SCENE_PHASE_TAG.MAIN;
 		
 		GameMainManager.Instance.f_Init = false;
 		SystemEngine.Instance.NextGameSceneNum = (int)SystemEngine.SCENE_NAME.Game;

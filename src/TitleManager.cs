@@ -163,7 +163,7 @@ public class TitleManager : MonoBehaviour
 				// The mode and phase are reset before the scene change, so the game scene starts
 				// from stage select.
 				StageManager.Instance.modeType = StageManager.MODE_TYPE_TAG.SELECT;
-				GameMainManager.Instance.Phase = 0;    //  フェーズリセット
+				GameMainManager.Instance.Phase = (int)GameMainManager.SCENE_PHASE_TAG.SELECT;    //  フェーズリセット
 
                 //  新規データ開始
                 UserManager.Instance.NewGame();
@@ -178,7 +178,7 @@ public class TitleManager : MonoBehaviour
             // loaded.
             case (int)EVENT_TAG.LOAD:
 				StageManager.Instance.modeType = StageManager.MODE_TYPE_TAG.SELECT;
-				GameMainManager.Instance.Phase = 0;    //  フェーズリセット
+				GameMainManager.Instance.Phase = (int)GameMainManager.SCENE_PHASE_TAG.SELECT;    //  フェーズリセット
 
 				GameMainManager.Instance.f_Init = false;
 				SystemEngine.Instance.NextGameSceneNum = (int)SystemEngine.SCENE_NAME.Game;
