@@ -433,7 +433,7 @@ public class GameMainManager : MonoBehaviour
 
         TextDataList = new List<string>();
         TextAsset TA = Resources.Load(TextListDataPath) as TextAsset;
-        string data = TA.text.ToString();
+        string data = TA.text;
         string line = string.Empty;
 
         TA = null;

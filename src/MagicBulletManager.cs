@@ -248,8 +248,8 @@ public class MagicBulletManager : MonoBehaviour {
 		Vector3 pos = Camera.mainCamera.WorldToScreenPoint(TrsThis.position);
 		// Screen position is scaled to a 540x960 layout and divided into 32-unit cells after a 16
 		// offset. On a 540-wide screen, x = 80 gives (80-16)*540/540/32 = 2, so the column is 2.
-		TipPos = new Vector2((int)Mathf.FloorToInt((pos.x - 16) * 540 / Screen.width / 32f)
-		                                    ,(int)Mathf.FloorToInt(((Screen.height-19f) * 960 / Screen.height -  (pos.y - 16) * 960  / Screen.height) / 32f)
+		TipPos = new Vector2(Mathf.FloorToInt((pos.x - 16) * 540 / Screen.width / 32f)
+		                                    ,Mathf.FloorToInt(((Screen.height-19f) * 960 / Screen.height -  (pos.y - 16) * 960  / Screen.height) / 32f)
 		                                    );
 		return TipPos;
 		

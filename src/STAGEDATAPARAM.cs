@@ -49,7 +49,7 @@ public struct STAGEDATAPARAM
 		BGNumList = new List<int>();
 		for ( int y = 0 ; y < 20 ; y++ )
 		{
-			string[] tmpstr = TxtList[y].ToString().Split(',');
+			string[] tmpstr = TxtList[y].Split(',');
 			// Empty tokens, such as one left by a trailing comma, are skipped, so a row can end
 			// with a comma.
 			for ( int x = 0 ; x < tmpstr.Length ; x ++ )
@@ -66,7 +66,7 @@ public struct STAGEDATAPARAM
 		SetPosFlagList = new List<bool>();
 		for ( int y = 0 ; y < 20 ; y++ )
 		{
-			string[] tmpstr = TxtList[20+y].ToString().Split(',');
+			string[] tmpstr = TxtList[20+y].Split(',');
 			for ( int x = 0 ; x < tmpstr.Length ; x ++ )
 			{
 				string tmpstr2 = tmpstr[x].Trim();
@@ -80,12 +80,12 @@ public struct STAGEDATAPARAM
 				{
 					// x is the token index, not the count of cells added so far, so S and G must
 					// sit in a row with no empty token before them.
-					NPCStartPos = new Vector2( (float)x, (float)y );
+					NPCStartPos = new Vector2( x, y );
 					SetPosFlagList.Add( false );
 				}
 				else if ( tmpstr2=="G" )
 				{
-					NPCGoalPos = new Vector2( (float)x, (float)y );
+					NPCGoalPos = new Vector2( x, y );
 					SetPosFlagList.Add( false );
 				}
 				else if ( tmpstr2 != string.Empty && tmpstr2 != System.Environment.NewLine && tmpstr2!="*" )
@@ -99,7 +99,7 @@ public struct STAGEDATAPARAM
 		SetPosType4List = new List<bool>();
 		for ( int y = 0 ; y < 20 ; y++ )
 		{
-			string[] tmpstr = TxtList[40+y].ToString().Split(',');
+			string[] tmpstr = TxtList[40+y].Split(',');
 			for ( int x = 0 ; x < tmpstr.Length ; x ++ )
 			{
 				string tmpstr2 = tmpstr[x].Trim();
@@ -118,7 +118,7 @@ public struct STAGEDATAPARAM
 		RouteFlagList = new List<int>();
 		for ( int y = 0 ; y < 20 ; y++ )
 		{
-			string[] tmpstr = TxtList[60+y].ToString().Split(',');
+			string[] tmpstr = TxtList[60+y].Split(',');
 			for ( int x = 0 ; x < tmpstr.Length ; x ++ )
 			{
 				// These tokens are not trimmed, but int.Parse accepts surrounding whitespace.
@@ -139,7 +139,7 @@ public struct STAGEDATAPARAM
 		RouteFlagList = new List<int>();
 		for ( int y = 0 ; y < 20 ; y++ )
 		{
-			string[] tmpstr = TxtList[80+y].ToString().Split(',');
+			string[] tmpstr = TxtList[80+y].Split(',');
 			for ( int x = 0 ; x < tmpstr.Length ; x ++ )
 			{
 				string tmpstr2 = tmpstr[x].Trim();

@@ -211,7 +211,7 @@ public class StageManager : MonoBehaviour
 			SelectBtnObjList.Add (batchObj);
 
 			//ボタンコンポーネント取得
-			SelectStageBtnManager StageBtn = (SelectStageBtnManager)batchObj.GetComponentInChildren(typeof(SelectStageBtnManager)) as SelectStageBtnManager;
+			SelectStageBtnManager StageBtn = batchObj.GetComponentInChildren(typeof(SelectStageBtnManager)) as SelectStageBtnManager;
 			
 			//セットアップ
 			StageBtn.SetUp (cnt, gameObject);

@@ -740,7 +740,7 @@ public class SystemEngine : MonoBehaviour {
 			string strTweet = "https://twitter.com/intent/tweet?&text={0}";
 			
 			TextAsset textAsset = Resources.Load(Twitter_DataPath) as TextAsset;
-			string strComment = textAsset.text.ToString();
+			string strComment = textAsset.text;
 			
 			string strURL = string.Format(strTweet, WWW.EscapeURL(strComment));
 			
@@ -757,7 +757,7 @@ public class SystemEngine : MonoBehaviour {
 			string strTweet = "http://line.naver.jp/R/msg/text/?{0}";
 			
 			TextAsset textAsset = Resources.Load(LINE_DataPath) as TextAsset;
-			string strComment = textAsset.text.ToString();
+			string strComment = textAsset.text;
 			
 			string strURL = string.Format(strTweet, WWW.EscapeURL(strComment));
 			

@@ -168,7 +168,7 @@ public class ToolWindowUIManager : MonoBehaviour{
 
         // MaxCardNum is cached here. The arrow and clamp logic assume it matches the number of
         // cards created below and in LoadPinIcon.
-        MaxCardNum = (int)UserManager.Instance.GetPieceMaxNum();
+        MaxCardNum = UserManager.Instance.GetPieceMaxNum();
         TrsCardRoot.localPosition = Vector3.zero;
         TrsCardCenterPos = Camera.mainCamera.WorldToScreenPoint(TrsCardRoot.position);
         GameObject PieceObj = Resources.Load(PieceCardPath) as GameObject;

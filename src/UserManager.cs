@@ -99,7 +99,7 @@ public class UserManager : MonoBehaviour {
 			strLoadBuff = FileIO.Instance.FileReading(FileName,UserFilePath,FileIO.SECURITY_TYPE.AES);
 
 			// Only the part before the first comma of line 0 is read as the stage number.
-			string[] strBuff=strLoadBuff[0].ToString().Split(',');
+			string[] strBuff=strLoadBuff[0].Split(',');
 
 			ProgStageNum = int.Parse(strBuff[0]);
 			// Line 1 is parsed whole, so it must hold a bare integer; a short or malformed file
