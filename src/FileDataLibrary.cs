@@ -168,9 +168,7 @@ public class FileDataLibrary : MonoBehaviour{
 			StreamReader reader = new StreamReader(stream);
 			List<string> str = new List<string>();
 			while(reader.Peek() >= 0){
-				string aa = null;
-				aa = reader.ReadLine();
-				str.Add(aa);
+				str.Add(reader.ReadLine());
 			}
 
 			reader.Close();

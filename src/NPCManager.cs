@@ -185,13 +185,10 @@ public class NPCManager : MonoBehaviour
 			return false;
 		}
 
-		int Check = 0;
 		if (ToolWindowUIManager.Instance.CTCList != null && 0 < ToolWindowUIManager.Instance.CTCList.Count) {
 			foreach(CharTipController CTCWK in ToolWindowUIManager.Instance.CTCList.ToArray ()) {
 
 				Vector2 v2 = ConvertTipPos ();
-
-				Check++;
 
 				if (f_Test) {
 					Debug.Log ( CTCWK.ConvertTipPos().ToString() + " : " + v2.ToString());
@@ -260,13 +257,10 @@ public class NPCManager : MonoBehaviour
 
 	public bool MagicShotCheck ()
 	{
-		int Check = 0;
 		if (ToolWindowUIManager.Instance.CTCList != null && 0 < ToolWindowUIManager.Instance.CTCList.Count) {
 			foreach(CharTipController CTCWK in ToolWindowUIManager.Instance.CTCList.ToArray ()) {
 
 				Vector2 v2 = ConvertTipPos ();
-
-				Check++;
 
 				// Magic
 				if (Param.TypeID == PartyID_Priest || Param.TypeID == PartyID_Wizard) {
