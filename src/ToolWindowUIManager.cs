@@ -188,7 +188,7 @@ public class ToolWindowUIManager : MonoBehaviour{
         PieceObj = null;
 
         UIMode = UIMODE_TAG.SUMMON;
-        FoundNum = UserManager.Instance.MyFund;
+        FundNum = UserManager.Instance.MyFund;
 
         WaveManager.Instance.LoadingWaveData(StageManager.Instance.SelectStageNum);
         WaveManager.Instance.GameStartCall();
@@ -630,7 +630,7 @@ public class ToolWindowUIManager : MonoBehaviour{
         if(GoalTipManager.Instance != null && GoalTipManager.Instance.f_GameOver){return;}
         // The first Money entry is the placement cost. Placement is refused outright when funds
         // would drop below zero, so no provisional unit is created.
-        if(FoundNum - PCMList[SelectCard].GetSPDB().Money[0] < 0){return;}
+        if(FundNum - PCMList[SelectCard].GetSPDB().Money[0] < 0){return;}
         Vector3 Selpoint = ConvertTipPos(Input.mousePosition);
         for(int y = 0; y < 20; y++){
             for(int x = 0; x < 16; x++){
@@ -705,7 +705,7 @@ public class ToolWindowUIManager : MonoBehaviour{
         // Funds are checked again when the unit is confirmed, because they may have changed since
         // the drag. If they are now too low, the provisional unit is dropped and its tile cleared
         // instead of being placed.
-        if(FoundNum - PCMList[SelectCard].GetSPDB().Money[0] < 0){
+        if(FundNum - PCMList[SelectCard].GetSPDB().Money[0] < 0){
             UIMode = UIMODE_TAG.SUMMON;
             if(CTCCash != null){
                 CTCCash.BGTC.f_Selected = false;
@@ -721,8 +721,8 @@ public class ToolWindowUIManager : MonoBehaviour{
             CTCCash.SetEnter();
             // The amount deducted comes from the provisional unit itself, not from Money[0] of the
             // card, and the new total is sent back to UserManager so both stay in step.
-            FoundNum -= CTCCash.GetSubFund();
-            UserManager.Instance.SetFundData(FoundNum);
+            FundNum -= CTCCash.GetSubFund();
+            UserManager.Instance.SetFundData(FundNum);
 
             if(CTCList == null){
                 CTCList = new List<CharTipController>();
@@ -776,13 +776,13 @@ public class ToolWindowUIManager : MonoBehaviour{
         }
     }
 
-    public int FoundNum{
+    public int FundNum{
         get; set;
     }
 
     public void FundDispUpdate(){
         if(SystemEngine.Instance.GameSceneNum != (int)SystemEngine.SCENE_NAME.Game || StageManager.Instance.modeType != StageManager.MODE_TYPE_TAG.MAIN){return;}
-        int FundLog = FoundNum; //FoundNum
+        int FundLog = FundNum; //FundNum
         // The fund display is fixed at five digits, least significant first. A value of 100000 or
         // more shows only its lower five digits.
         for(int i = 0; i < 5; i++){
@@ -794,7 +794,7 @@ public class ToolWindowUIManager : MonoBehaviour{
 
     //所持金更新コール
     public void FundNumUpdate(){
-        FoundNum = UserManager.Instance.MyFund;
+        FundNum = UserManager.Instance.MyFund;
     }
 
     public void WaveMaxNumSet(){
@@ -914,9 +914,9 @@ public class ToolWindowUIManager : MonoBehaviour{
             if(LVUPCTC != null){
                 // The cost of a level-up is Money at index Lv+1. For example, a unit at level 0
                 // pays Money[1].
-                if(FoundNum - LVUPCTC.ParamDB.Money[LVUPCTC.Lv+1] >= 0){
-                    FoundNum -= LVUPCTC.ParamDB.Money[LVUPCTC.Lv+1];
-                    UserManager.Instance.SetFundData(FoundNum);
+                if(FundNum - LVUPCTC.ParamDB.Money[LVUPCTC.Lv+1] >= 0){
+                    FundNum -= LVUPCTC.ParamDB.Money[LVUPCTC.Lv+1];
+                    UserManager.Instance.SetFundData(FundNum);
                     LVUPCTC.LevelUp();
                     LVUPCTC = null;
                 }

@@ -49,10 +49,10 @@ public class StageTests
 		Assert.Equal(3, ToolWindowUIManager.Instance.SelectCard);
 		Drag(3, 1);						// card 4 outside the type-4 cells
 		Assert.False(Provisional);
-		ToolWindowUIManager.Instance.FoundNum = 100;
+		ToolWindowUIManager.Instance.FundNum = 100;
 		Drag(10, 14);
 		Assert.False(Provisional);
-		ToolWindowUIManager.Instance.FoundNum = 2800;
+		ToolWindowUIManager.Instance.FundNum = 2800;
 		Drag(10, 14);
 		Assert.True(Provisional);
 	}
@@ -107,14 +107,14 @@ public class StageTests
 		Assert.Equal(140, monster.MaxHP);
 		Assert.Equal(2650, UserManager.Instance.MyFund);
 
-		ToolWindowUIManager.Instance.FoundNum = 100;				// not without the gold
+		ToolWindowUIManager.Instance.FundNum = 100;				// not without the gold
 		GameRun.Do("tap " + GameRun.Tile(3, 2), "press LevelUpBtn", "wait 0.1");
 		Assert.Equal(1, monster.Lv);
-		ToolWindowUIManager.Instance.FoundNum = 9000;
+		ToolWindowUIManager.Instance.FundNum = 9000;
 		monster.Lv = 4;											// not past the last level
 		GameRun.Do("tap " + GameRun.Tile(3, 2), "press LevelUpBtn", "wait 0.1");
 		Assert.Equal(4, monster.Lv);
-		Assert.Equal(9000, ToolWindowUIManager.Instance.FoundNum);
+		Assert.Equal(9000, ToolWindowUIManager.Instance.FundNum);
 	}
 
 	[Fact]
