@@ -41,7 +41,7 @@ public class ToolWindowUIManager : MonoBehaviour{
     public Transform TrsPinRoot;
     public Transform TrsPinIconRoot;
     public GameObject PinIconObj;
-    private CharTipController CTCCash;
+    private CharTipController CTCCache;
     public Transform TrsCharaSetRoot_NPC;
     public Transform TrsCharaSetRoot_PLAYER;
     public List<CharTipController> CTCList;
@@ -103,7 +103,7 @@ public class ToolWindowUIManager : MonoBehaviour{
     /// starts with card 0 in placement mode.
     /// </summary>
     void OnDisable(){
-        CTCCash = null;
+        CTCCache = null;
         UIMode = UIMODE_TAG.SUMMON;
         SelectCard = 0;
         NextSelectCardNum = 0;
@@ -112,7 +112,7 @@ public class ToolWindowUIManager : MonoBehaviour{
     }
 
     public void Init(){
-        CTCCash = null;
+        CTCCache = null;
         UIMode = UIMODE_TAG.SUMMON;
         SelectCard = 0;
         NextSelectCardNum = 0;
@@ -656,9 +656,9 @@ public class ToolWindowUIManager : MonoBehaviour{
                                 UIMode = UIMODE_TAG.PROVISON_SUMMON;
                                 GameObject CTCObj = Resources.Load(CharTipObjPath) as GameObject;
                                 GameObject CharTip = Instantiate(CTCObj) as GameObject;
-                                CTCCash = (CharTipController)CharTip.GetComponent("CharTipController");
+                                CTCCache = (CharTipController)CharTip.GetComponent("CharTipController");
                                 BGTipController BTC = BGTipManager.Instance.BTCList.ToArray()[y*16+x];
-                                CTCCash.ProvSetUp(PCMList.ToArray()[SelectCard].GetSPDB(), BTC, TrsCharaSetRoot_PLAYER, new Vector2(x, y));
+                                CTCCache.ProvSetUp(PCMList.ToArray()[SelectCard].GetSPDB(), BTC, TrsCharaSetRoot_PLAYER, new Vector2(x, y));
                                 SystemEngine.Instance.Log(PCMList[SelectCard].GetSPDB().DebugToString());
                             }
                         }
@@ -670,9 +670,9 @@ public class ToolWindowUIManager : MonoBehaviour{
                                 UIMode = UIMODE_TAG.PROVISON_SUMMON;
                                 GameObject CTCObj = Resources.Load(CharTipObjPath) as GameObject;
                                 GameObject CharTip = Instantiate(CTCObj) as GameObject;
-                                CTCCash = (CharTipController)CharTip.GetComponent("CharTipController");
+                                CTCCache = (CharTipController)CharTip.GetComponent("CharTipController");
                                 BGTipController BTC = BGTipManager.Instance.BTCList.ToArray()[y*16+x];
-                                CTCCash.ProvSetUp(PCMList.ToArray()[SelectCard].GetSPDB(), BTC, TrsCharaSetRoot_PLAYER, new Vector2(x, y));
+                                CTCCache.ProvSetUp(PCMList.ToArray()[SelectCard].GetSPDB(), BTC, TrsCharaSetRoot_PLAYER, new Vector2(x, y));
                                 SystemEngine.Instance.Log(PCMList[SelectCard].GetSPDB().DebugToString());
                             }
                         }
@@ -707,31 +707,31 @@ public class ToolWindowUIManager : MonoBehaviour{
         // instead of being placed.
         if(FundNum - PCMList[SelectCard].GetSPDB().Money[0] < 0){
             UIMode = UIMODE_TAG.SUMMON;
-            if(CTCCash != null){
-                CTCCash.BGTC.f_Selected = false;
-                CTCCash.Delete();
-                CTCCash = null;
+            if(CTCCache != null){
+                CTCCache.BGTC.f_Selected = false;
+                CTCCache.Delete();
+                CTCCache = null;
             }
             return;
         }
         if(UIMode != UIMODE_TAG.PROVISON_SUMMON){return;}
         if(SystemEngine.Instance.Sound_On){SoundManager.Instance.SEPlay(SE_TAG.MonsterStart);}
         UIMode = UIMODE_TAG.SUMMON;
-        if(CTCCash != null){
-            CTCCash.SetEnter();
+        if(CTCCache != null){
+            CTCCache.SetEnter();
             // The amount deducted comes from the provisional unit itself, not from Money[0] of the
             // card, and the new total is sent back to UserManager so both stay in step.
-            FundNum -= CTCCash.GetSubFund();
+            FundNum -= CTCCache.GetSubFund();
             UserManager.Instance.SetFundData(FundNum);
 
             if(CTCList == null){
                 CTCList = new List<CharTipController>();
             }
 
-            // After confirmation, CTCCash is cleared so the next drag creates a fresh provisional
+            // After confirmation, CTCCache is cleared so the next drag creates a fresh provisional
             // unit and this one is tracked only in CTCList.
-            CTCList.Add(CTCCash);
-            CTCCash = null;
+            CTCList.Add(CTCCache);
+            CTCCache = null;
         }
     }
 
@@ -742,8 +742,8 @@ public class ToolWindowUIManager : MonoBehaviour{
     public void TrashProvisionSummonCheck(){
         if(SystemEngine.Instance.isStop || SystemEngine.Instance.isSystemStop){return;}
         if(UIMode != UIMODE_TAG.PROVISON_SUMMON){return;}
-        if(CTCCash == null){return;}
-        Vector2 Selpoint = CTCCash.ConvertTipPos();
+        if(CTCCache == null){return;}
+        Vector2 Selpoint = CTCCache.ConvertTipPos();
         for(int y = 0; y < 20; y++){
             for(int x = 0; x < 16; x++){
                 if(y == Selpoint.y && x == Selpoint.x){
@@ -770,9 +770,9 @@ public class ToolWindowUIManager : MonoBehaviour{
         if(UIMode != UIMODE_TAG.PROVISON_SUMMON){return;}
         if(SystemEngine.Instance.Sound_On){SoundManager.Instance.SEPlay(SE_TAG.MonsterTrush);}
         UIMode = UIMODE_TAG.SUMMON;
-        if(CTCCash != null){
-            CTCCash.Delete();
-            CTCCash = null;
+        if(CTCCache != null){
+            CTCCache.Delete();
+            CTCCache = null;
         }
     }
 
