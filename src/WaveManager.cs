@@ -294,10 +294,10 @@ public struct WAVEDATE{
 		//行毎のデータを一時ストック
 		List<string> strData = new List<string>();
 		//1行ずつロード
-		using (System.IO.StringReader htmlFile = new System.IO.StringReader(txt.text))
+		using (System.IO.StringReader reader = new System.IO.StringReader(txt.text))
 		{
 			string line = string.Empty;
-			while ((line = htmlFile.ReadLine()) != null){
+			while ((line = reader.ReadLine()) != null){
 				//コメントは除外
 				if(line.IndexOf("// ") == -1)
 				{
@@ -369,10 +369,10 @@ public struct WAVEGROUPDATA{
 		//行毎のデータを一時ストック
 		List<string> strData = new List<string>();
 		//1行ずつロード
-		using (System.IO.StringReader htmlFile = new System.IO.StringReader(txt.text))
+		using (System.IO.StringReader reader = new System.IO.StringReader(txt.text))
 		{
 			string line = string.Empty;
-			while ((line = htmlFile.ReadLine()) != null){
+			while ((line = reader.ReadLine()) != null){
 				//コメントは除外
 				if(line.IndexOf("// ") == -1)
 				{
@@ -441,10 +441,10 @@ public struct NPCPARAMDATA{
 		//行毎のデータを一時ストック
 		List<string> strData = new List<string>();
 		//1行ずつロード
-		using (System.IO.StringReader htmlFile = new System.IO.StringReader(txt.text))
+		using (System.IO.StringReader reader = new System.IO.StringReader(txt.text))
 		{
 			string line = string.Empty;
-			while ((line = htmlFile.ReadLine()) != null){
+			while ((line = reader.ReadLine()) != null){
 				//コメントは除外
 				if(line.IndexOf("// ") == -1)
 				{
