@@ -270,9 +270,9 @@ public class ResultWindowManager : MonoBehaviour
 
 		// Counts placed units by ID 0-3; null entries and other IDs are ignored. Iterates over a
 		// copy of the list.
-		foreach (CharTipController trs in ToolWindowUIManager.Instance.CTCList.ToArray()) {
-			if (trs == null) continue;
-			switch (trs.ID) {
+		foreach (CharTipController CTC in ToolWindowUIManager.Instance.CTCList.ToArray()) {
+			if (CTC == null) continue;
+			switch (CTC.ID) {
 				case 0:
 					Type_1_NumCount++;
 					break;
