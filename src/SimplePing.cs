@@ -87,35 +87,35 @@ public class SimplePing : MonoBehaviour {
 				// Screen mode converts to screen space, offsets in pixels there, then converts
 				// back, so PingMoveLength counts as pixels.
 				v3MovePos = MainUICamera.WorldToScreenPoint(v3MovePos);
-				Vector3 v3PosX = MainUICamera.WorldToScreenPoint(v3DefPos);
+				Vector3 v3DefScreenPos = MainUICamera.WorldToScreenPoint(v3DefPos);
 				switch(PingMode)
 				{
 				case PING_MODE.UPDOWN:
 					if(PingDirection == DIRECTION.PLUS) {
 						// In screen mode the offset starts from the converted default position, so
 						// the value never builds on the last frame's offset.
-						v3MovePos.y = v3PosX.y + (Mathf.PingPong(Time.time * Speed, (PingMoveLength)));
+						v3MovePos.y = v3DefScreenPos.y + (Mathf.PingPong(Time.time * Speed, (PingMoveLength)));
 					}
 					else {
-						v3MovePos.y = v3PosX.y - (Mathf.PingPong(Time.time * Speed, (PingMoveLength)));
+						v3MovePos.y = v3DefScreenPos.y - (Mathf.PingPong(Time.time * Speed, (PingMoveLength)));
 					}
 					break;
 				
 				case PING_MODE.LEFTRIGHT:
 					if(PingDirection == DIRECTION.PLUS) {
-						v3MovePos.x = v3PosX.x + (Mathf.PingPong(Time.time * Speed, (PingMoveLength)));
+						v3MovePos.x = v3DefScreenPos.x + (Mathf.PingPong(Time.time * Speed, (PingMoveLength)));
 					}
 					else {
-						v3MovePos.x = v3PosX.x - (Mathf.PingPong(Time.time * Speed, (PingMoveLength)));
+						v3MovePos.x = v3DefScreenPos.x - (Mathf.PingPong(Time.time * Speed, (PingMoveLength)));
 					}
 					break;
 				
 				case PING_MODE.FRONTBACK:
 					if(PingDirection == DIRECTION.PLUS) {
-						v3MovePos.z = v3PosX.z + (Mathf.PingPong(Time.time * Speed, (PingMoveLength)));
+						v3MovePos.z = v3DefScreenPos.z + (Mathf.PingPong(Time.time * Speed, (PingMoveLength)));
 					}
 					else {
-						v3MovePos.z = v3PosX.z - (Mathf.PingPong(Time.time * Speed, (PingMoveLength)));
+						v3MovePos.z = v3DefScreenPos.z - (Mathf.PingPong(Time.time * Speed, (PingMoveLength)));
 					}
 					break;
 				}

@@ -265,9 +265,9 @@ public class ToolWindowUIManager : MonoBehaviour{
 
                 // The strip offset passes through screen space, so one pixel of drag moves the
                 // strip by one pixel whatever the camera scale.
-                Vector3 v2CardRootpos = Camera.mainCamera.WorldToScreenPoint(TrsCardRoot.transform.localPosition);
-                v2CardRootpos -= new Vector3(v2SelLog.x, 0f, 0f);
-                TrsCardRoot.transform.localPosition = Camera.mainCamera.ScreenToWorldPoint(v2CardRootpos);
+                Vector3 v3CardRootpos = Camera.mainCamera.WorldToScreenPoint(TrsCardRoot.transform.localPosition);
+                v3CardRootpos -= new Vector3(v2SelLog.x, 0f, 0f);
+                TrsCardRoot.transform.localPosition = Camera.mainCamera.ScreenToWorldPoint(v3CardRootpos);
                 v2SliderSelectLog = v2Sel;
 
                 //終了判定
